@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it holds no state or behaviour.
+/// </summary>
+public class DialogueController : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder component holding no behaviour.
+/// </summary>
+public class EngineModuleButtonController : MonoBehaviour
+{
+}

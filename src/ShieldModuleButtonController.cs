@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder component with no behaviour.
+/// </summary>
+public class ShieldModuleButtonController : MonoBehaviour {
+}
