@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Fungus;
-using GameData;
+using static GameData;
 
 public class DataThievesMissionController : MonoBehaviour {
 
@@ -219,20 +219,20 @@ public class DataThievesMissionController : MonoBehaviour {
                     if (RestartingLevel)
                     {
                         PlayerInventoryControl.ReinstateInitialInventory();
-                        GameManager.NextSceneForLoadingScene = ThisEpisodeNumber;
+                        GameData.GameManager.NextSceneForLoadingScene = ThisEpisodeNumber;
                         SceneManager.LoadScene("LoadingScreenScene");
                     }
 
                     //Is this a level completion
                     if (!RestartingLevel && !PlayerHealthControl.isDead && !LevelBoundaryControl.PlayerOOBFail)
                     {
-                        if (GameManager.LastLevelFinished < ThisEpisodeNumber)
+                        if (GameData.GameManager.LastLevelFinished < ThisEpisodeNumber)
                         {
-                            GameManager.LastLevelFinished = ThisEpisodeNumber;
+                            GameData.GameManager.LastLevelFinished = ThisEpisodeNumber;
                         }
-                        if (GameManager.NextLevelToShow < ThisLevelsMissionNumber + 1)
+                        if (GameData.GameManager.NextLevelToShow < ThisLevelsMissionNumber + 1)
                         {
-                            GameManager.NextLevelToShow = ThisLevelsMissionNumber + 1;
+                            GameData.GameManager.NextLevelToShow = ThisLevelsMissionNumber + 1;
                         }
 
                         // Only a completed run commits the current inventory to game data. Restart
@@ -240,7 +240,7 @@ public class DataThievesMissionController : MonoBehaviour {
                         PlayerInventoryControl.UpdateGameDataInventory();
 
                         // Completion and failure both send the loading screen to build index 3.
-                        GameManager.NextSceneForLoadingScene = 3;
+                        GameData.GameManager.NextSceneForLoadingScene = 3;
                         SceneManager.LoadScene("LoadingScreenScene");
                     }
 
@@ -253,7 +253,7 @@ public class DataThievesMissionController : MonoBehaviour {
                         {
                             PlayerInventoryControl.ReinstateInitialInventory();
 
-                            GameManager.NextSceneForLoadingScene = 3;
+                            GameData.GameManager.NextSceneForLoadingScene = 3;
                             SceneManager.LoadScene("LoadingScreenScene");
                         }
                     }

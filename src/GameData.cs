@@ -643,9 +643,10 @@ sealed class PlayerDataBinder : SerializationBinder
     {
         foreach(System.Type allowed in AllowedTypes)
         {
-            // Matches on the full type name only and ignores the assembly name, so a save still
+            // Matches on the full type name, or the type that name resolves to (a saved List<int>
+            // names mscorlib inside it), and ignores the assembly name, so a save still
             // loads after the assembly name or version changes.
-            if(allowed.FullName == typeName)
+            if(allowed.FullName == typeName || System.Type.GetType(typeName) == allowed)
             {
                 return allowed;
             }

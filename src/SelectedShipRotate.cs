@@ -1,8 +1,8 @@
 using UnityEngine;
-using GameData;
+using static GameData;
 
 /// <summary>
-/// Orbits this object around the chosen ship model, starting with the ship stored in GameManager.
+/// Orbits this object around the chosen ship model, starting with the ship stored in GameData.GameManager.
 /// </summary>
 public class SelectedShipRotate : MonoBehaviour {
 
@@ -16,7 +16,7 @@ public class SelectedShipRotate : MonoBehaviour {
 
 	void Start () {
 
-        int ModelNum = GameManager.CurrentShip ;
+        int ModelNum = GameData.GameManager.CurrentShip ;
 
        // CurrentShip must be a valid index into AllShipModels.
        SwitchTarget(AllShipModels[ModelNum]);

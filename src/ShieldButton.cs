@@ -1,4 +1,4 @@
-using GameData;
+using static GameData;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,7 +57,7 @@ public class ShieldButton : MonoBehaviour
 
     /// <summary>
     /// Matches this button by reference against the store list to find its index, then shows
-    /// equipped and owned marks from GameManager.
+    /// equipped and owned marks from GameData.GameManager.
     /// </summary>
     public void DisplayShieldStatus()
     {
@@ -65,10 +65,10 @@ public class ShieldButton : MonoBehaviour
         EquipedImage.enabled = false;
 
         List<Button> AllShields = ShipLoadOutControl.StoreShields;
-        List<int> PurchasedShields = GameManager.PurchasedShields;
+        List<int> PurchasedShields = GameData.GameManager.PurchasedShields;
         for (int i = 0; i < AllShields.Count; i++)
         {
-            if (AllShields[i] == ShieldButtonGO && GameManager.EquipedShield == i)
+            if (AllShields[i] == ShieldButtonGO && GameData.GameManager.EquipedShield == i)
             {
                 EquipedImage.enabled = true;
                 PurchaseCostText.text = "Owned";
@@ -92,16 +92,16 @@ public class ShieldButton : MonoBehaviour
     /// </summary>
     public void EquipedShield()
     {
-        GameManager.ShieldAddValue = Capacity;
-        GameManager.ShieldRecharge = RechargeRate;
+        GameData.GameManager.ShieldAddValue = Capacity;
+        GameData.GameManager.ShieldRecharge = RechargeRate;
 
         List<Button> AllShields = ShipLoadOutControl.StoreShields;
-        List<int> PurchasedShields = GameManager.PurchasedShields;
+        List<int> PurchasedShields = GameData.GameManager.PurchasedShields;
         for (int i = 0; i < AllShields.Count; i++)
         {
             if (AllShields[i] == ShieldButtonGO && PurchasedShields.Contains(i))
             {
-                GameManager.EquipedShield = i;
+                GameData.GameManager.EquipedShield = i;
                 AudioManager.AudioControl.PlayClip(AudioManager.AudioControl.UIClips[1]);
             }
         }
@@ -123,11 +123,11 @@ public class ShieldButton : MonoBehaviour
     /// </summary>
     public void PurchaseShield()
     {
-        if(GameManager.Credits >= Cost)
+        if(GameData.GameManager.Credits >= Cost)
         {
             int FoundShield = 0;
             List<Button> AllShields = ShipLoadOutControl.StoreShields;
-            List<int> PurchasedShields = GameManager.PurchasedShields;
+            List<int> PurchasedShields = GameData.GameManager.PurchasedShields;
             for (int i = 0; i < AllShields.Count; i++)
             {
                 if (AllShields[i] == ShieldButtonGO)
@@ -136,7 +136,7 @@ public class ShieldButton : MonoBehaviour
                     if (!PurchasedShields.Contains(i))
                     {
                         FoundShield = i;
-                        GameManager.PurchasedShields.Add(FoundShield);
+                        GameData.GameManager.PurchasedShields.Add(FoundShield);
                         PurchasedImage.enabled = true;
                         AudioManager.AudioControl.PlayClip(AudioManager.AudioControl.UIClips[0]);
                     }
@@ -147,7 +147,7 @@ public class ShieldButton : MonoBehaviour
 
             // Credits are taken after the list is updated; Cost is then zeroed so a second click
             // charges nothing.
-            GameManager.Credits -= Cost;
+            GameData.GameManager.Credits -= Cost;
             PurchaseCostText.text = "Owned";
             Cost = 0;
             EquipedShield();
@@ -188,10 +188,10 @@ public class ShieldButton : MonoBehaviour
     public void CheckShieldAgainstCurrentShield()
     {
         float CurrentIndicatorCapacity = ShipSelectionControl.ShieldCapacitySlider.value;
-        float MagnifiedIndicatorCapacity = ShipSelectionControl.ShieldCapacitySlider.value + (Capacity - GameManager.ShieldAddValue);
+        float MagnifiedIndicatorCapacity = ShipSelectionControl.ShieldCapacitySlider.value + (Capacity - GameData.GameManager.ShieldAddValue);
 
         float CurrentIndicatorRecharge = ShipSelectionControl.ShieldRechargeSlider.value;
-        float MagnifiedIndicatorRecharge = ShipSelectionControl.ShieldRechargeSlider.value + (RechargeRate - GameManager.ShieldRecharge);
+        float MagnifiedIndicatorRecharge = ShipSelectionControl.ShieldRechargeSlider.value + (RechargeRate - GameData.GameManager.ShieldRecharge);
 
         if (CurrentIndicatorCapacity > MagnifiedIndicatorCapacity)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using UnityEngine.PostProcessing;
-using GameData;
+using static GameData;
 using UnityEngine.UI;
 using Rewired;
 
@@ -130,7 +130,7 @@ public class ShipMovement : MonoBehaviour
         OOB = false;
         // Max speed is the base value plus the upgrade fraction, so a base of 50 with a modifier
         // of 0.2 gives 60.
-        MaxFlySpeed = GameManager.ShipMaxSpeed + (GameManager.ShipMaxSpeed * GameManager.ShipSpeedModIncrease);
+        MaxFlySpeed = GameData.GameManager.ShipMaxSpeed + (GameData.GameManager.ShipMaxSpeed * GameData.GameManager.ShipSpeedModIncrease);
         PlayerHealthControl.CollectShipMeshes();
         PlayerAudioSource.volume = 0;
         CockPitView = false;
@@ -155,7 +155,7 @@ public class ShipMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Selects the hull by GameManager.CurrentShip (0 to 7) and adds that ship's booster animators
+    /// Selects the hull by GameData.GameManager.CurrentShip (0 to 7) and adds that ship's booster animators
     /// and burners. The lists are never cleared, so calling this again appends a second set. A
     /// number outside the PlayerShips range throws.
     /// </summary>

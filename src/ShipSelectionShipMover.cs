@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
+using static GameData;
 
 /// <summary>
 /// Slides the ship view camera to the chosen ship plus ShipOffSet.

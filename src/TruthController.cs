@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using GameData;
+using static GameData;
 using Fungus;
 
 /// <summary>
@@ -182,7 +182,7 @@ public class TruthController : MonoBehaviour
                 if (RestartingLevel)
                 {
                     PlayerInventoryControl.ReinstateInitialInventory();
-                    GameManager.NextSceneForLoadingScene = ThisEpisodeNumber;
+                    GameData.GameManager.NextSceneForLoadingScene = ThisEpisodeNumber;
                     SceneManager.LoadScene("LoadingScreenScene");
                 }
                 // Success path: only reached when not restarting, alive and in bounds.
@@ -190,20 +190,20 @@ public class TruthController : MonoBehaviour
                 {
                     // Progress only ever moves forward; replaying an earlier level never lowers
                     // these values.
-                    if (GameManager.LastLevelFinished < ThisEpisodeNumber)
+                    if (GameData.GameManager.LastLevelFinished < ThisEpisodeNumber)
                     {
-                        GameManager.LastLevelFinished = ThisEpisodeNumber;
+                        GameData.GameManager.LastLevelFinished = ThisEpisodeNumber;
                     }
-                    if (GameManager.NextLevelToShow < ThisLevelsMissionNumber + 1)
+                    if (GameData.GameManager.NextLevelToShow < ThisLevelsMissionNumber + 1)
                     {
-                        GameManager.NextLevelToShow = ThisLevelsMissionNumber + 1;
+                        GameData.GameManager.NextLevelToShow = ThisLevelsMissionNumber + 1;
                     }
 
                     // Keeps the inventory gained in this level, unlike the restart and fail paths.
                     PlayerInventoryControl.UpdateGameDataInventory();
 
                     // Both success and failure load scene index 3 through the loading screen.
-                    GameManager.NextSceneForLoadingScene = 3;
+                    GameData.GameManager.NextSceneForLoadingScene = 3;
                     SceneManager.LoadScene("LoadingScreenScene");
                 }
                 if (!RestartingLevel)
@@ -211,7 +211,7 @@ public class TruthController : MonoBehaviour
                     if (PlayerHealthControl.isDead || PlayerControl.OOB)
                     {
                         PlayerInventoryControl.ReinstateInitialInventory();
-                        GameManager.NextSceneForLoadingScene = 3;
+                        GameData.GameManager.NextSceneForLoadingScene = 3;
                         SceneManager.LoadScene("LoadingScreenScene");
                     }
                 }

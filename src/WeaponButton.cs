@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameData;
+using static GameData;
 using Rewired;
 using UnityEngine.SceneManagement;
 using TMPro;
@@ -214,13 +214,13 @@ public class WeaponButton : MonoBehaviour {
 
         // Cost is 0 after the first purchase, so this check always passes when re-equipping an
         // owned weapon.
-        if (GameManager.Credits >= Cost)
+        if (GameData.GameManager.Credits >= Cost)
         {//ENough credits, We can buy
             if (Purchased == false)
             {//First buying of weapon
                 // Example: 5000 credits and a Cost of 1200 leave 3800. Cost is then set to 0 so
                 // that ReturnCostText and later checks treat the weapon as free.
-                GameManager.Credits = GameManager.Credits - Cost;
+                GameData.GameManager.Credits = GameData.GameManager.Credits - Cost;
 
                 Purchased = true;
                 Cost = 0;
@@ -232,31 +232,31 @@ public class WeaponButton : MonoBehaviour {
             //See if it is a energy weapon
             if (ThisWeaponType.WeaponTypeObject == WeaponType.Type.Primary)
             {
-                GameManager.EnergyWeaponROF = ROF;
-                GameManager.EnergyWeaponDamage = Damage;
-                GameManager.EnergyWeaponName = WeaponName;
+                GameData.GameManager.EnergyWeaponROF = ROF;
+                GameData.GameManager.EnergyWeaponDamage = Damage;
+                GameData.GameManager.EnergyWeaponName = WeaponName;
 
 
                 // Each WeaponTypeName maps to the matching GameManager enum. Any other name leaves
                 // the previously equipped type in place while the stats change.
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.PlasmaBolt)
                 {
-                    GameManager.EnergyWeaponType = EnergyWeapon.PlasmaBolt;
+                    GameData.GameManager.EnergyWeaponType = EnergyWeapon.PlasmaBolt;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.IonLaser)
                 {
-                    GameManager.EnergyWeaponType = EnergyWeapon.IonLaser;
+                    GameData.GameManager.EnergyWeaponType = EnergyWeapon.IonLaser;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.ParticleBlaster)
                 {
-                    GameManager.EnergyWeaponType = EnergyWeapon.ParticleBlaster;
+                    GameData.GameManager.EnergyWeaponType = EnergyWeapon.ParticleBlaster;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.PlasmaCutter)
                 {
-                    GameManager.EnergyWeaponType = EnergyWeapon.PlasmaCutter;
+                    GameData.GameManager.EnergyWeaponType = EnergyWeapon.PlasmaCutter;
                 }
 
 
@@ -278,28 +278,28 @@ public class WeaponButton : MonoBehaviour {
             //See if it is a cannon weapon
             if (ThisWeaponType.WeaponTypeObject == WeaponType.Type.Secondary)
             {
-                GameManager.CannonWeaponROF = ROF;
-                GameManager.CannonWeaponDamage = Damage;
-                GameManager.CannonWeaponName = WeaponName;
+                GameData.GameManager.CannonWeaponROF = ROF;
+                GameData.GameManager.CannonWeaponDamage = Damage;
+                GameData.GameManager.CannonWeaponName = WeaponName;
                
                 if(ThisWeaponType.WeaponTypeName == WeaponType.Weapon.Vulcan)
                 {
-                    GameManager.CannonWeaponType = CannonWeapon.Vulcan;
+                    GameData.GameManager.CannonWeaponType = CannonWeapon.Vulcan;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.Ripper)
                 {
-                    GameManager.CannonWeaponType = CannonWeapon.Ripper;
+                    GameData.GameManager.CannonWeaponType = CannonWeapon.Ripper;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.ThermalCannon)
                 {
-                    GameManager.CannonWeaponType = CannonWeapon.ThermalCannon;
+                    GameData.GameManager.CannonWeaponType = CannonWeapon.ThermalCannon;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.RailGun)
                 {
-                    GameManager.CannonWeaponType = CannonWeapon.RailGun;
+                    GameData.GameManager.CannonWeaponType = CannonWeapon.RailGun;
                 }
 
 
@@ -320,33 +320,33 @@ public class WeaponButton : MonoBehaviour {
 
             if (ThisWeaponType.WeaponTypeObject == WeaponType.Type.Tertiary)
             {
-                GameManager.TertiaryWeaponROF = ROF;
-                GameManager.TertiaryWeaponDamage = Damage;
-                GameManager.TertiaryWeaponName = WeaponName;
+                GameData.GameManager.TertiaryWeaponROF = ROF;
+                GameData.GameManager.TertiaryWeaponDamage = Damage;
+                GameData.GameManager.TertiaryWeaponName = WeaponName;
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.StandardMissile)
                 {
-                    GameManager.TertiaryWeaponType = TertiaryWeapon.StandardMissile;
+                    GameData.GameManager.TertiaryWeaponType = TertiaryWeapon.StandardMissile;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.HeavyMissile)
                 {
-                    GameManager.TertiaryWeaponType = TertiaryWeapon.HeavyMissile;
+                    GameData.GameManager.TertiaryWeaponType = TertiaryWeapon.HeavyMissile;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.StasisMissile)
                 {
-                    GameManager.TertiaryWeaponType = TertiaryWeapon.StasisMissile;
+                    GameData.GameManager.TertiaryWeaponType = TertiaryWeapon.StasisMissile;
                 }
 
                 if (ThisWeaponType.WeaponTypeName == WeaponType.Weapon.ThermalMissile)
                 {
-                    GameManager.TertiaryWeaponType = TertiaryWeapon.ThermalMissile;
+                    GameData.GameManager.TertiaryWeaponType = TertiaryWeapon.ThermalMissile;
                 }
 
                 // Equipping a missile refills the ammo to the full capacity, even when the same
                 // missile is equipped again.
-                GameManager.Missiles = ThisWeaponType.TertiaryWeaponCapacity;
+                GameData.GameManager.Missiles = ThisWeaponType.TertiaryWeaponCapacity;
 
 
                 EquipedImage.enabled = true;
@@ -451,8 +451,8 @@ public class WeaponButton : MonoBehaviour {
         //See if it is a energy weapon
         if (ThisWeaponType.WeaponTypeObject == WeaponType.Type.Primary)
         {
-            float CurrentDamage = GameManager.EnergyWeaponDamage;
-            float CurrentROF = GameManager.EnergyWeaponROF;
+            float CurrentDamage = GameData.GameManager.EnergyWeaponDamage;
+            float CurrentROF = GameData.GameManager.EnergyWeaponROF;
 
             //Damage
 
@@ -499,8 +499,8 @@ public class WeaponButton : MonoBehaviour {
         //See if it is a cannon weapon
         if (ThisWeaponType.WeaponTypeObject == WeaponType.Type.Secondary)
         {
-            float CurrentDamage = GameManager.CannonWeaponDamage;
-            float CurrentROF = GameManager.CannonWeaponROF;
+            float CurrentDamage = GameData.GameManager.CannonWeaponDamage;
+            float CurrentROF = GameData.GameManager.CannonWeaponROF;
 
             //Damage
 
