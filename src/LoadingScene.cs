@@ -107,7 +107,7 @@ public class LoadingScene : MonoBehaviour {
 
             // Truncated to whole units, so the bar moves in steps of 1 on its 0 to 10 scale.
             LoadingBar.value = (int)BarCounter;
-            LoadingBarValueText.text = LoadingBar.value.ToString("###") + "%";
+            LoadingBarValueText.text = (LoadingBar.value * 10).ToString("###") + "%";
         }
 
         if(EndingLevel == false && CanvasFader.color != Color.clear)

@@ -63,13 +63,13 @@ namespace UnityEngine
 
         static void Set(string key, JsonNode value)
         {
-            Store[key] = value;
+            if (value == null) Store.Remove(key); else Store[key] = JsonNode.Parse(value.ToJsonString());
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(loadedFrom, store.ToJsonString());
         }
 
         public static bool HasKey(string key) { return Store.ContainsKey(key); }
-        public static void DeleteKey(string key) { Store.Remove(key); Set("", null); Store.Remove(""); }
+        public static void DeleteKey(string key) { Set(key, null); }
         public static void SetInt(string key, int value) { Set(key, JsonValue.Create(value)); }
         public static void SetFloat(string key, float value) { Set(key, JsonValue.Create(value)); }
         public static void SetString(string key, string value) { Set(key, JsonValue.Create(value)); }
