@@ -155,9 +155,7 @@ public class AudioManager : MonoBehaviour
             }
             //If the song is playing
             BGMusicAudioSource.volume = Mathf.MoveTowards(BGMusicAudioSource.volume, 1f, Time.deltaTime); //Volume moves towards 1. Basically fading it in.
-            // The != 1 check stops the cancel from running again once volume has already been set
-            // to exactly 1.
-            if (BGMusicAudioSource.volume >= 0.98f && BGMusicAudioSource.volume != 1f)
+            if (BGMusicAudioSource.volume >= 0.98f)
             { //If its at 98% you might as well set it to 100 to save some lines when its at .99 say
                 BGMusicAudioSource.volume = 1f; //Volume is at 1
                 CancelInvoke("StartBGMusic"); //Ends the invoke repeating
@@ -182,7 +180,7 @@ public class AudioManager : MonoBehaviour
         BGMusicAudioSource.volume = Mathf.MoveTowards(BGMusicAudioSource.volume, 0, Time.deltaTime * 2);
         // Fades at twice the fade-in speed; once at or below 0.05 it snaps to 0, stops playback
         // and cancels its own repeat.
-        if (BGMusicAudioSource.volume <= 0.05f && BGMusicAudioSource.volume != 0f)
+        if (BGMusicAudioSource.volume <= 0.05f)
         { //If its at 5% you might as well set it to 0
             BGMusicAudioSource.volume = 0f;
             BGMusicAudioSource.Stop(); //stops the music
@@ -211,9 +209,8 @@ public class AudioManager : MonoBehaviour
             else
             {
                 BGMusicAudioSource.volume = Mathf.Lerp(BGMusicAudioSource.volume, 1f, Time.deltaTime / 2f); //Track volume raising
-                // Lerp by a fraction of the remaining gap only approaches 1 and may never reach it
-                // exactly, so this branch can keep repeating.
-                if (BGMusicAudioSource.volume >= 1f) //Track volume is more than or equal to 1, stop function
+                // Lerp by a fraction of the remaining gap only approaches 1, so 0.98 counts as full.
+                if (BGMusicAudioSource.volume >= 0.98f) //Track volume is at full, stop function
                 {
                     BGMusicAudioSource.volume = 1f; //Track volume set to 1;
                     CancelInvoke("FadeInNewBGMusic");

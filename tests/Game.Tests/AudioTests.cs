@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The music prefab as the main menu instantiates it (host/Scenes.cs).</summary>
+public class AudioTests : GameTest
+{
+    readonly AudioManager audio;
+
+    public AudioTests()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.MainMenu);
+        Frames(2);
+        audio = AudioManager.AudioControl;
+    }
+
+    [Fact]
+    public void J6_ANewLevelFadesItsTrackIn_AndLevelFinishingFadesItOutAndStops()
+    {
+        audio.LoadedNewLevel(4);
+        EngineLoop.Run(3f);
+        Assert.Same(audio.BGMusic[4], audio.BGMusicAudioSource.clip);
+        Assert.True(audio.BGMusicAudioSource.isPlaying);
+        Assert.Equal(1f, audio.BGMusicAudioSource.volume);
+
+        audio.LevelFinishing();
+        EngineLoop.Run(2f);
+        Assert.Equal(0f, audio.BGMusicAudioSource.volume);
+        Assert.False(audio.BGMusicAudioSource.isPlaying);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J6_PlayClipPlaysOnTheCamera_AndASecondManagerIsDestroyed()
+    {
+        audio.PlayClip(audio.UIClips[0]);
+        Assert.True(Camera.main.GetComponent<AudioSource>().isPlaying);
+
+        Object.Instantiate(audio.gameObject);
+        Frames(1);
+        Assert.Single(Object.FindObjectsOfType<AudioManager>());
+    }
+
+    [Fact]
+    public void J6_EachFadeFinishes_SoTheNextFadeWorks()
+    {
+        audio.LoadedNewLevel(4);
+        EngineLoop.Run(3f);
+        audio.LoadedNewLevel(5);
+        EngineLoop.Run(1f);
+        audio.LevelFinishing();
+        EngineLoop.Run(3f);
+        Assert.False(audio.BGMusicAudioSource.isPlaying);
+
+        audio.LevelFinishing();
+        EngineLoop.Run(1f);
+        audio.FadeInNewMusic(0);
+        EngineLoop.Run(40f);
+        Assert.True(audio.BGMusicAudioSource.volume > 0.9f);
+
+        audio.LevelFinishing();
+        EngineLoop.Run(3f);
+        audio.FadeInNewMusic(0);
+        EngineLoop.Run(5f);
+        Assert.True(audio.BGMusicAudioSource.isPlaying);
+    }
+}
