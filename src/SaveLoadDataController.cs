@@ -5,7 +5,7 @@ using System.IO;
 
 /// <summary>
 /// Reads and writes the player's items, credits, last finished level and ship stats as JSON in
-/// PlayerData.dat under Application.persistentDataPath.
+/// PlayerData.json under Application.persistentDataPath (GameData keeps its binary save in PlayerData.dat).
 /// </summary>
 public class SaveLoadDataController : MonoBehaviour
 {
@@ -35,15 +35,13 @@ public class SaveLoadDataController : MonoBehaviour
     public void SavePlayerData()
     {
         //Creates a new file
-        StreamWriter file = File.CreateText(Application.persistentDataPath + "/PlayerData.dat");
+        StreamWriter file = File.CreateText(Application.persistentDataPath + "/PlayerData.json");
         //Creats a new PlayerDataSaved object
         PlayerDataSaved data = new PlayerDataSaved();
 
         //Sets all of the values in the PlayerDataSaved object to be saved to the values in GameData
         //Items
         data.FuelBoosts = PlayerInventoryControl.FuelBoostAmount;
-        // Only consumables, credits and LastLevelFinished are filled in; every other field of
-        // PlayerDataSaved is written with its default value.
         data.ShieldBoosts = PlayerInventoryControl.ShieldBoostAmount;
         data.CoolantBoosts = PlayerInventoryControl.CoolantBoostAmount;
         data.Missiles = PlayerInventoryControl.CurrentMissiles;
@@ -52,6 +50,15 @@ public class SaveLoadDataController : MonoBehaviour
         data.Credits = PlayerInventoryControl.PlayerCredits;
         // File.CreateText truncates any earlier save, so each save replaces the whole file.
         data.LastLevelFinished = LastLevelFinished;
+
+        //Ship stats, applied again by LoadPlayerData
+        data.ShipMaxSpeed = PlayerControl.MaxFlySpeed;
+        data.ShipShieldCapacity = PlayerHealthControl.PlayerShieldHealthMax;
+        data.ShipHullCapacity = PlayerHealthControl.PlayerHullHealthMax;
+        data.EnergyWeaponROF = PlayerWeaponControl.CurrentEnergyROF;
+        data.CannonWeaponROF = PlayerWeaponControl.CurrentCannonROF;
+        data.EnergyWeaponDamage = PlayerWeaponControl.EnergyDamage;
+        data.CannonWeaponDamage = PlayerWeaponControl.CannonDamage;
 
         //Serialize this into JSON data
         file.Write(JsonUtility.ToJson(data));
@@ -78,10 +85,10 @@ public class SaveLoadDataController : MonoBehaviour
     public void LoadPlayerData()
     {
         //Makes sure the file exists before continuing
-        if (File.Exists(Application.persistentDataPath + "/PlayerData.dat"))
+        if (File.Exists(Application.persistentDataPath + "/PlayerData.json"))
         {
             //Opens the file
-            StreamReader file = File.OpenText(Application.persistentDataPath + "/PlayerData.dat");
+            StreamReader file = File.OpenText(Application.persistentDataPath + "/PlayerData.json");
             //Reads the JSON data into a PlayerDataSaved object
             PlayerDataSaved data = JsonUtility.FromJson<PlayerDataSaved>(file.ReadToEnd());
             //Closes the file
@@ -92,8 +99,6 @@ public class SaveLoadDataController : MonoBehaviour
             PlayerControl.MaxFlySpeed = data.ShipMaxSpeed;
             //Shield and Hull
             PlayerHealthControl.PlayerShieldHealthMax = data.ShipShieldCapacity;
-            // Load copies ship stats from the file even though SavePlayerData never sets them, so
-            // after a save made here they come back as zero.
             PlayerHealthControl.PlayerHullHealthMax = data.ShipHullCapacity;
             //Energy Weapon (Lasers)
             PlayerWeaponControl.CurrentEnergyROF = data.EnergyWeaponROF;

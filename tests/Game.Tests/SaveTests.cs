@@ -46,4 +46,36 @@ public class SaveTests : GameTest
         Assert.Same(first, GameData.GameManager);
         Assert.True(second == null);
     }
+
+    [Fact]
+    public void J5_PlayerDataSavesTheInventory_AndLoadsItBack_KeepingTheShipStats()
+    {
+        PlayerRig.Parts player = null;
+        SaveLoadDataController saves = null;
+        EngineLoop.Build(() =>
+        {
+            player = PlayerRig.Build();
+            saves = Make<SaveLoadDataController>();
+            saves.Player = player.Ship;
+        });
+        saves.LoadPlayerData();
+        Frames(2);
+        InventoryController inventory = player.Inventory;
+        float speed = player.Movement.MaxFlySpeed, hull = player.Health.PlayerHullHealthMax;
+        inventory.FuelBoostAmount = 3;
+        inventory.CurrentMissiles = 7;
+        inventory.PlayerCredits = 1234;
+        saves.LastLevelFinished = 6;
+        saves.SavePlayerData();
+
+        inventory.FuelBoostAmount = inventory.CurrentMissiles = inventory.PlayerCredits = 0;
+        saves.LastLevelFinished = 0;
+        saves.LoadPlayerData();
+        Assert.Equal(3, inventory.FuelBoostAmount);
+        Assert.Equal(7, inventory.CurrentMissiles);
+        Assert.Equal(1234, inventory.PlayerCredits);
+        Assert.Equal(6, saves.LastLevelFinished);
+        Assert.Equal(speed, player.Movement.MaxFlySpeed);
+        Assert.Equal(hull, player.Health.PlayerHullHealthMax);
+    }
 }

@@ -53,6 +53,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            InitSerializedFields(c);
             c.gameObjectField = this;
             components.Add(c);
             EngineLoop.RegisterComponent(c);

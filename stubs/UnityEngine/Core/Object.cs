@@ -124,6 +124,23 @@ namespace UnityEngine
                 }
         }
 
+        // Unity's serializer never leaves a script's serialised string, array, list or [Serializable]
+        // field null, also for AddComponent: empty values stand where the scene sets none.
+        internal static void InitSerializedFields(object target, int depth = 0)
+        {
+            string assembly = target.GetType().Assembly.GetName().Name;
+            if (assembly == "UnityEngine" || assembly == "Assets" || depth > 7) return;
+            for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject) && type != typeof(object); type = type.BaseType)
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    Type t = f.FieldType;
+                    object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true);
+                    if (!t.IsArray && t != typeof(string) && !(value is IList)) InitSerializedFields(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
             if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) return false;
@@ -183,6 +200,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            InitSerializedFields(so);
             EngineLoop.CallMessage(so, "Awake", null);
             EngineLoop.CallMessage(so, "OnEnable", null);
             return so;
