@@ -130,7 +130,7 @@ public class MissileController : MonoBehaviour
         MissileRb.angularVelocity = Vector3.zero;
         InitialFiredPos = Vector3.zero;
         GetComponent<Collider>().enabled = true;
-        GetComponentInChildren<TrailRenderer>().Clear();
+        GetComponentInChildren<TrailRenderer>(true).Clear();
         transform.localScale = DefaultScale;
         FiredByPlayer = true;
     }
