@@ -46,9 +46,7 @@ public class CreditPickUpController : MonoBehaviour {
         if (PooledObjectControl == null) {
             PooledObjectControl = FindObjectOfType<PooledObjectController>();
         }
-        // OnScreenIndicator must be assigned before the pickup is enabled, because it is used
-        // below without any further check.
-        if (OnScreenIndicator == null) {
+        if (OnScreenIndicator != null) {
             OnScreenIndicator.GetComponent<PickUpIndicator>().PickUpGo = this.gameObject;
             OnScreenIndicator.GetComponent<PickUpIndicator>().ThisIndcatorCanvas = PickUpCanvas.GetComponent<RectTransform>();
         }

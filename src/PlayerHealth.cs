@@ -632,7 +632,7 @@ public class PlayerHealth : MonoBehaviour {
             return;
         }
 
-        if (ShieldHealthValue < DamageValue && ShieldHealthValue > 0)
+        if (ShieldHealthValue <= DamageValue && ShieldHealthValue > 0)
         {
             // Worked example: a 50-point bomb against 20 shield empties the shield and removes 30
             // from the hull.

@@ -52,8 +52,8 @@ public class ShipCamFollow : MonoBehaviour {
 
         DialogueOn = false;
 
-        // distance is (0, height, depth) in ship space; it is rebuilt only on view switch, so
-        // later FollowDistance changes do not move the camera until then.
+        // distance is (0, height, depth) in ship space; in chase view its depth follows
+        // FollowDistance, which Update pulls in when an obstacle is behind the camera.
         distance = new Vector3(0, FollowHeight, FollowDistance);
         SetFollowDistance = FollowDistance;
         SetFollowHeight = FollowHeight;
@@ -288,7 +288,7 @@ public class ShipCamFollow : MonoBehaviour {
             {
                 FollowDistance = Mathf.MoveTowards(FollowDistance, SetFollowDistance, 5 * Time.deltaTime);
             }
-
+            distance.z = FollowDistance;
         }
 
 
