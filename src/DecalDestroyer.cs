@@ -11,7 +11,7 @@ public class DecalDestroyer : MonoBehaviour
     IEnumerator Start()
     {
         yield return new WaitForSeconds(lifeTime);
-        Destroy(this.gameObject, lifeTime);
+        Destroy(this.gameObject);
     }
 
 }

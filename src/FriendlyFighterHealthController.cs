@@ -78,10 +78,6 @@ public class FriendlyFighterHealthController : MonoBehaviour
                 DamageParticleEffects[i].gameObject.SetActive(false);
             }
         }
-
-        // This decrement runs for every class and on every disable. Death also decrements for
-        // Scouts and Destroyers, but only Scouts and Destroyers increment in OnEnable.
-        LevelCounters.FlyingFriendlyCounter--;
     }
 
     void OnEnable()

@@ -224,6 +224,26 @@ public class InventoryController : MonoBehaviour
             CockPitCoolantBoostAmountText.text = CoolantBoostAmount.ToString();
         }
 
+        // A boost key spends one boost from the inventory on the part it refills.
+        if (Input.GetKeyDown(UseShieldBoostKey) && ShieldBoostAmount > 0)
+        {
+            ShieldBoostAmount--;
+            PlayerHealthControl.BoostShields = true;
+            AS.PlayOneShot(ShieldBoostUse);
+        }
+        if (Input.GetKeyDown(UseFuelBoostKey) && FuelBoostAmount > 0)
+        {
+            FuelBoostAmount--;
+            PlayerFuelControl.FuelBoost = true;
+            AS.PlayOneShot(FuelBoostUse);
+        }
+        if (Input.GetKeyDown(UseCoolantBoostKey) && CoolantBoostAmount > 0)
+        {
+            CoolantBoostAmount--;
+            PlayerEnergyIndicator.CoolantBoost = true;
+            AS.PlayOneShot(CoolantBoostUse);
+        }
+
 
     }
 }

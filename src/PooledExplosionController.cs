@@ -64,9 +64,7 @@ public class PooledExplosionController : MonoBehaviour {
             return RandomSmallExplosion[Random.Range(0, RandomSmallExplosion.Count)];
         }
 
-        // Random.Range with integers excludes the upper bound, so the last element is never chosen
-        // here.
-        return Instance[Random.Range(0, Instance.Count - 1)];
+        return Instance[Random.Range(0, Instance.Count)];
     }
 
     public GameObject GetPooledLargeExplosionInstance(List<GameObject> Instance) {

@@ -93,4 +93,34 @@ public class HealthTests : GameTest
         Assert.InRange(p.Health.ShieldHealthValue, 79f, 81f);
         Assert.True(p.Movement.PlayerCollision);
     }
+
+    [Fact]
+    public void J17_BoostKeysSpendInventoryBoostsOnShieldFuelAndCoolant_NoneLeftDoesNothing()
+    {
+        EngineLoop.Build(() =>
+        {
+            p = PlayerRig.Build();
+            p.Inventory.UseShieldBoostKey = KeyCode.F1;
+            p.Inventory.UseFuelBoostKey = KeyCode.F2;
+            p.Inventory.UseCoolantBoostKey = KeyCode.F3;
+        });
+        Frames(1);
+        p.Health.TakeBombDamage(60f);
+        float fuel = p.Fuel.FuelValue = 0.2f;
+        Input.PressKey(KeyCode.F1);
+        Frames(2);
+        Assert.Equal(1, p.Inventory.ShieldBoostAmount);
+        Assert.True(p.Health.ShieldHealthValue > 40f);
+
+        Input.PressKey(KeyCode.F2);
+        Frames(2);
+        Assert.Equal(1, p.Inventory.FuelBoostAmount);
+        Assert.True(p.Fuel.FuelValue > fuel);
+
+        p.Energy.HeatValue = 0.9f;
+        p.Inventory.CoolantBoostAmount = 0;
+        Input.PressKey(KeyCode.F3);
+        Frames(2);
+        Assert.True(p.Energy.HeatValue > 0.85f);
+    }
 }
