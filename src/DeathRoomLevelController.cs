@@ -81,8 +81,8 @@ public class DeathRoomLevelController : MonoBehaviour
             AlphaUpTimer += Time.deltaTime;
 
             // Re-issues the one-second fade every frame for three seconds; after that the timer
-            // jumps to 5, which also keeps the fade-out branch from running until the timer is
-            // reset.
+            // jumps to 5, which also keeps the fade-out branch from running until NextLevel resets
+            // it.
             if (AlphaUpTimer <= 3)
             {
                 foreach (Image image in UpgradeMenuImages)
@@ -159,6 +159,7 @@ public class DeathRoomLevelController : MonoBehaviour
     public void NextLevel()
     {
         PlayerStats.UpdatePlayerStats();
+        AlphaUpTimer = 0;
         OpenUpgradeMenu = false;
         EndLevel = true;
     }

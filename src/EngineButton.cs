@@ -113,10 +113,6 @@ public class EngineButton : MonoBehaviour
 //Equipes the Engine for use
 	public void EquipedEngine()
 	{
-		// The speed and recharge are written even when the engine is not owned, though
-		// EquipedEngine only changes for a bought engine.
-		GameData.GameManager.EngineAddSpeed = EngineAddSpeed;
-		GameData.GameManager.FuelRecharge = FuelRecharge;
 		
 	//Assign buttons in shop
 		List<Button> ShopEngines = ShipLoadOutControl.StoreEngines;
@@ -132,6 +128,8 @@ public class EngineButton : MonoBehaviour
 			{
 			//This sets the current engine for the ship
 				GameData.GameManager.EquipedEngine = i;
+				GameData.GameManager.EngineAddSpeed = EngineAddSpeed;
+				GameData.GameManager.FuelRecharge = FuelRecharge;
 
                 //Play Equip Sound
                 AudioManager.AudioControl.PlayClip(AudioManager.AudioControl.UIClips[1]);

@@ -106,9 +106,6 @@ public class HullButton : MonoBehaviour
 //Equipes the Hull for use
 	public void EquipedHull()
 	{
-		// The strength is written before the ownership check, so an unowned hull still changes
-		// HullAddValue.
-		GameData.GameManager.HullAddValue = HullStrength;
 
 	//Assign buttons in shop
 		List<Button> ShopHulls = ShipLoadOutControl.StoreHulls;
@@ -124,6 +121,7 @@ public class HullButton : MonoBehaviour
 			{
 			//This sets the current Hull for the ship
 				GameData.GameManager.EquipedHull = i;
+				GameData.GameManager.HullAddValue = HullStrength;
 
                 //Play Equip Sound
                 AudioManager.AudioControl.PlayClip(AudioManager.AudioControl.UIClips[1]);

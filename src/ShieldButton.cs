@@ -86,15 +86,8 @@ public class ShieldButton : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// GameManager's shield values are set before the ownership check, so they change even when
-    /// this shield isn't owned.
-    /// </summary>
     public void EquipedShield()
     {
-        GameData.GameManager.ShieldAddValue = Capacity;
-        GameData.GameManager.ShieldRecharge = RechargeRate;
-
         List<Button> AllShields = ShipLoadOutControl.StoreShields;
         List<int> PurchasedShields = GameData.GameManager.PurchasedShields;
         for (int i = 0; i < AllShields.Count; i++)
@@ -102,6 +95,8 @@ public class ShieldButton : MonoBehaviour
             if (AllShields[i] == ShieldButtonGO && PurchasedShields.Contains(i))
             {
                 GameData.GameManager.EquipedShield = i;
+                GameData.GameManager.ShieldAddValue = Capacity;
+                GameData.GameManager.ShieldRecharge = RechargeRate;
                 AudioManager.AudioControl.PlayClip(AudioManager.AudioControl.UIClips[1]);
             }
         }

@@ -32,12 +32,12 @@ public class SolarSystemNavigation : MonoBehaviour
         // The target is stored even when fuel is short and no warp starts.
         MoveShip.WarpToPos = TravelToPos;
 
-        // A warp costs 25 fuel; with less, nothing happens and the hovering marker may retry after
-        // its timer restarts.
-        if (WarpFuel.FuelValue >= 25)
+        // A warp costs a quarter tank (fuel runs 0..1); with less, nothing happens and the hovering
+        // marker may retry after its timer restarts.
+        if (WarpFuel.FuelValue >= 0.25f)
         {
             MoveShip.Warping = true;
-            WarpFuel.FuelValue -= 25;
+            WarpFuel.FuelValue -= 0.25f;
 
             //decelerate the starfield and then quit the level
             StarFieldControl.ExitMission = true;
