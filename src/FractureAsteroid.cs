@@ -33,7 +33,7 @@ public class FractureAsteroid : MonoBehaviour
         FracturedAsteroidGO.transform.rotation = WholeAsteroid.transform.rotation;
         FracturedAsteroidGO.transform.localScale = WholeAsteroid.transform.localScale;
 
-        foreach (Rigidbody RB in FracturedAsteroidGO.GetComponentsInChildren<Rigidbody>())
+        foreach (Rigidbody RB in FracturedAsteroidGO.GetComponentsInChildren<Rigidbody>(true))
         {
 
             Pieces.Add(RB);

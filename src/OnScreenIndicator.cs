@@ -155,7 +155,7 @@ public class OnScreenIndicator : MonoBehaviour
 			OnScreenIndicatorIcon = OnScreenIndicatorGameObject.GetComponent<RectTransform>();
 			// Child parts are found by tag, so the marker prefab must carry these tags or the
 			// matching fields stay as set in the Inspector.
-			var SearchForObjects = OnScreenIndicatorGameObject.GetComponentsInChildren<Transform>();
+			var SearchForObjects = OnScreenIndicatorGameObject.GetComponentsInChildren<Transform>(true);
 			foreach (Transform FindObjects in SearchForObjects)
 			{
 				//Initialize for UI functions
@@ -349,7 +349,7 @@ public class OnScreenIndicator : MonoBehaviour
 
 	public void ReleaseFromTarget()
 	{
-		if (PlayerCurrentTarget.CurrentSelectedTarget = OnScreenIndicatorGameObject)
+		if (PlayerCurrentTarget.CurrentSelectedTarget == gameObject)
 		{
 			PlayerCurrentTarget.CurrentSelectedTarget = null;
 		}

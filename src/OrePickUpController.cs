@@ -55,22 +55,22 @@ public class OrePickUpController : MonoBehaviour {
         {
             OnScreenIndicator.GetComponent<PickUpIndicator>().PickUpGo = gameObject;
             OnScreenIndicator.GetComponent<PickUpIndicator>().ThisIndcatorCanvas = PickUpCanvas.GetComponent<RectTransform>();
+            OnScreenIndicator.SetActive(true);
         }
 
         Spawned = false;
-
-        // This runs outside the null check above, so the pickup expects an indicator to be
-        // assigned before every enable.
-        OnScreenIndicator.SetActive(true);
     }
 
     void OnDisable ()
     {
-        OnScreenIndicator.SetActive(false);
+        if (OnScreenIndicator != null)
+        {
+            OnScreenIndicator.SetActive(false);
+            OnScreenIndicator.GetComponent<PickUpIndicator>().PickUpGo = null;
+        }
         AliveTime = 0;
-        OnScreenIndicator.GetComponent<PickUpIndicator>().PickUpGo = null;
-        // The indicator link is dropped on disable so a pooled indicator is not shared; whoever
-        // reuses this pickup must assign a new one before enabling it.
+        // The indicator link is dropped on disable so a pooled indicator is not shared; pooled
+        // ore (crystal drops) comes back without one.
         OnScreenIndicator = null;
         MoveToTarget = false;
         MoveToPlayer = true;
@@ -144,7 +144,7 @@ public class OrePickUpController : MonoBehaviour {
             {
                 other.gameObject.GetComponent<InventoryController>().NotifyPlayer = true;
                 other.gameObject.GetComponent<InventoryController>().PlusInventoryIndicator.text = "+1 ORE";
-                PlayerStats.OreAmount += 1;
+                other.gameObject.GetComponent<InventoryController>().OreAmount += 1;
                 this.gameObject.SetActive(false);
             }
         }

@@ -95,4 +95,130 @@ public class HudTests : GameTest
         EngineLoop.Run(6f);
         Assert.Equal(new[] { "LevelFinish" }, p.Flowchart.ExecutedBlocks);
     }
+
+    /// <summary>The pooled marker prefab: an image whose parts OnScreenIndicator finds by tag.</summary>
+    static GameObject MarkerPrefab()
+    {
+        var m = new GameObject("OnScreenMarker", typeof(RectTransform));
+        m.AddComponent<Image>();
+        Tagged<Image>(m, "TargetSelectedImage").gameObject.AddComponent<Animator>();
+        Tagged<Slider>(m, "OnScreenIndTargetHullSlider");
+        Tagged<Slider>(m, "OnScreenIndTargetShieldSlider");
+        Tagged<TMPro.TextMeshProUGUI>(m, "OnScreenIndDistance");
+        Tagged<TMPro.TextMeshProUGUI>(m, "OnScreenIndName");
+        Tagged<Image>(m, "RangeIndicator");
+        return EngineLoop.MarkAsPrefab(m);
+    }
+
+    static T Tagged<T>(GameObject parent, string tag) where T : Component
+    {
+        T c = Child<T>(parent.transform);
+        c.gameObject.tag = tag;
+        return c;
+    }
+
+    /// <summary>The pooled edge-arrow prefab: an image with its distance text as child 0.</summary>
+    static GameObject ArrowPrefab()
+    {
+        var a = new GameObject("OffScreenArrow", typeof(RectTransform));
+        a.AddComponent<Image>();
+        Child<TMPro.TextMeshProUGUI>(a.transform);
+        return EngineLoop.MarkAsPrefab(a);
+    }
+
+    /// <summary>A scene with the marker and arrow pools and a marked object at each position.</summary>
+    OnScreenIndicator[] MarkedTargets(params Vector3[] positions)
+    {
+        var targets = new OnScreenIndicator[positions.Length];
+        EngineLoop.Build(() =>
+        {
+            p = PlayerRig.Build();
+            p.IndicatorCanvas.gameObject.AddComponent<CanvasScaler>();
+            p.Pool.OnScreenIndicatorPrefab = MarkerPrefab();
+            p.Pool.OffScreenIndicatorPrefab = ArrowPrefab();
+            for (int i = 0; i < positions.Length; i++)
+            {
+                var go = new GameObject("Target" + i);
+                go.transform.position = positions[i];
+                targets[i] = go.AddComponent<OnScreenIndicator>();
+                targets[i].ObjectName = "Relay " + i;
+                targets[i].IndicatorColor = Color.red;
+                go.AddComponent<AddOffScreenIndicator>().initialIndicatorColor = Color.red;
+            }
+        });
+        Frames(30);
+        return targets;
+    }
+
+    [Fact]
+    public void J18_EachTarget_TakesAPooledMarkerAndArrow_TheArrowShowsOffScreen_AndFlashesWhenSelected()
+    {
+        var t = MarkedTargets(new Vector3(0f, 0f, 400f), new Vector3(600f, 0f, 300f));
+        GameObject marker = t[0].OnScreenIndicatorGameObject;
+        AddOffScreenIndicator ahead = t[0].GetComponent<AddOffScreenIndicator>(), aside = t[1].GetComponent<AddOffScreenIndicator>();
+
+        Assert.Equal(4, p.Pool.OnScreenIndicators.Count);
+        Assert.Equal(4, p.Pool.OffScreenIndicators.Count);
+        Assert.NotSame(marker, t[1].OnScreenIndicatorGameObject);
+        Vector3 onScreen = p.Camera.WorldToScreenPoint(t[0].transform.position);
+        Assert.Equal(onScreen.x, marker.transform.position.x, 0);
+        Assert.Equal(onScreen.y, marker.transform.position.y, 0);
+        Assert.True(marker.GetComponent<Image>().enabled);
+        Assert.Equal("RELAY 0", t[0].Name.text);
+
+        Assert.False(ahead.ThisOffScreenIndicator.activeSelf);
+        Assert.True(aside.ThisOffScreenIndicator.activeSelf);
+        Assert.Equal(960f - 175f, aside.ThisOffScreenIndicator.transform.localPosition.x, 1);
+
+        p.Targeting.CurrentSelectedTarget = t[1].gameObject;
+        Frames(2);
+        Assert.True(aside.FlashOffscreenIndicator);
+        Assert.False(ahead.FlashOffscreenIndicator);
+        Assert.Equal(aside.PlayerDistance.ToString("####m"), aside.ThisOffScreenIndicator.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J18_ReleaseFromTarget_ClearsOnlyItsOwnSelection()
+    {
+        var t = MarkedTargets(new Vector3(0f, 0f, 400f), new Vector3(50f, 0f, 400f));
+        p.Targeting.CurrentSelectedTarget = t[0].gameObject;
+        t[1].ReleaseFromTarget();
+        Assert.Same(t[0].gameObject, p.Targeting.CurrentSelectedTarget);
+        t[0].ReleaseFromTarget();
+        Assert.Null(p.Targeting.CurrentSelectedTarget);
+    }
+
+    [Fact]
+    public void J18_AShieldBase_NamesItsMarker_WhichFollowsIt_AndHidesBehindThePlayer()
+    {
+        ShieldBaseController shieldBase = null;
+        GameObject marker = null;
+        EngineLoop.Build(() =>
+        {
+            p = PlayerRig.Build();
+            marker = new GameObject("ShieldBaseMarker", typeof(RectTransform));
+            marker.transform.SetParent(p.IndicatorCanvas, false);
+            marker.AddComponent<Image>();
+            marker.AddComponent<SpaceObjectTargetIndicator>();
+            Child<Text>(marker.transform);
+            marker.SetActive(false);
+            shieldBase = new GameObject("ShieldBase").AddComponent<ShieldBaseController>();
+            shieldBase.transform.position = new Vector3(100f, 0f, 500f);
+            shieldBase.Indicator = marker;
+            shieldBase.Name = "SHIELD BASE";
+        });
+        Frames(3);
+        Assert.True(marker.activeSelf);
+        Assert.Equal("SHIELD BASE", marker.GetComponentInChildren<Text>().text);
+        Vector3 onScreen = p.Camera.WorldToScreenPoint(shieldBase.transform.position);
+        Assert.Equal(onScreen.x, marker.transform.position.x, 0);
+        Assert.True(marker.GetComponent<Image>().enabled);
+
+        shieldBase.transform.position = new Vector3(0f, 0f, -300f);
+        Frames(1);
+        Assert.False(marker.GetComponent<Image>().enabled);
+        Assert.False(marker.GetComponentInChildren<Text>().enabled);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
