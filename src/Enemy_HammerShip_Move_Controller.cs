@@ -103,14 +103,13 @@ public class Enemy_HammerShip_Move_Controller : MonoBehaviour {
 			{
 				int WayPointIndexCount;
 
-				// At the last waypoint it turns toward waypoint 0. Otherwise it turns toward the
-				// current index, which is not the next one.
+				// At the last waypoint it turns toward waypoint 0, otherwise toward the next one.
 				if (WayPointIndex >= Waypoints.Count - 1)
 				{
 					WayPointIndexCount = 0;
 				}
 				else
-					WayPointIndexCount = WayPointIndex;
+					WayPointIndexCount = WayPointIndex + 1;
 
 				Quaternion RotateToTarget = Quaternion.LookRotation(Waypoints[WayPointIndexCount].position - transform.position);
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, RotateToTarget, Time.deltaTime * SpeedAcceleration / 2);

@@ -91,9 +91,7 @@ public class KillPlanetController : MonoBehaviour
         // While activated, Fire Laser
         if (FireLaser == true)
         {
-            // The second argument is used as the ray direction, so the ray points at the planet
-            // only when the start position sits near the world origin.
-            if (Physics.Raycast(RaycastStartPos.position, FracturePlanet.transform.position, out hit, 100000000000000))
+            if (Physics.Raycast(RaycastStartPos.position, FracturePlanet.transform.position - RaycastStartPos.position, out hit, 100000000000000))
             {
                 if (hit.collider)
                 {

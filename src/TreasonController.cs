@@ -281,15 +281,15 @@ public class TreasonController : MonoBehaviour {
 			}
 			// Pooled ships are reused, so every setting below is written in both directions rather
 			// than only when set, to clear what an earlier spawn left behind.
-			EnemyActionControl = Enemy.GetComponent<ActionController>();
-			EnemyMoveControl = Enemy.GetComponent<EnemyScoutController>();
-			EnemyOffScreenInd = Enemy.GetComponent<AddOffScreenIndicator>();
-			EnemyOnScreenInd = Enemy.GetComponent<OnScreenIndicator>();
-			EnemyHealth = Enemy.GetComponent<EnemyHealthController>();
-			EnemyWeaponControl = Enemy.GetComponent<EnemyWeaponController>();
-
 			if (Enemy != null)
 			{
+				EnemyActionControl = Enemy.GetComponent<ActionController>();
+				EnemyMoveControl = Enemy.GetComponent<EnemyScoutController>();
+				EnemyOffScreenInd = Enemy.GetComponent<AddOffScreenIndicator>();
+				EnemyOnScreenInd = Enemy.GetComponent<OnScreenIndicator>();
+				EnemyHealth = Enemy.GetComponent<EnemyHealthController>();
+				EnemyWeaponControl = Enemy.GetComponent<EnemyWeaponController>();
+
 				#region  Setting Spawn Position
 				if (AddRandomRangeToSpawnLocation)
 				{
@@ -489,15 +489,15 @@ public class TreasonController : MonoBehaviour {
 				Debug.Log ("Friendly Type Spawned Not Valid");
 				return;
 			}
-			FriendlyActionControl = Friendly.GetComponent<FrendlyFighterActionController>();
-			FriendlyMoveControl = Friendly.GetComponent<TerranScoutMoveController>();
-			FriendlyOffScreenInd = Friendly.GetComponent<AddOffScreenIndicator>();
-			FriendlyOnScreenInd = Friendly.GetComponent<OnScreenIndicator>();
-			FriendlyHealth = Friendly.GetComponent<FriendlyFighterHealthController>();
-			FriendlyWeaponControl = Friendly.GetComponent<FriendlyFighterWeaponController>();
-
 			if (Friendly != null)
 			{
+				FriendlyActionControl = Friendly.GetComponent<FrendlyFighterActionController>();
+				FriendlyMoveControl = Friendly.GetComponent<TerranScoutMoveController>();
+				FriendlyOffScreenInd = Friendly.GetComponent<AddOffScreenIndicator>();
+				FriendlyOnScreenInd = Friendly.GetComponent<OnScreenIndicator>();
+				FriendlyHealth = Friendly.GetComponent<FriendlyFighterHealthController>();
+				FriendlyWeaponControl = Friendly.GetComponent<FriendlyFighterWeaponController>();
+
 				#region  Setting Spawn Position
 				if (AddRandomRangeToSpawnLocation)
 				{

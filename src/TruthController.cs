@@ -235,7 +235,7 @@ public class TruthController : MonoBehaviour
                     if (!TractorBeam.gameObject.activeInHierarchy)
                     {
                         TractorBeam.SetPosition(0, Vector3.zero);
-                        TractorBeam.SetPosition(0, HammerShip.transform.position);
+                        TractorBeam.SetPosition(1, HammerShip.transform.position);
 
                         ThisLevelFlowChart.ExecuteBlock("HoldHammerDialogue");
 
@@ -281,15 +281,15 @@ public class TruthController : MonoBehaviour
             }
 
 
-            // Get Refs
-            ActionController pooledActionControl = Enemy.GetComponent<ActionController>();
-            AddOffScreenIndicator pooledAddIndicatorScript = Enemy.GetComponent<AddOffScreenIndicator>();
-            OnScreenIndicator pooledOnIndicatorScript = Enemy.GetComponent<OnScreenIndicator>();
-            EnemyHealthController pooledHealthControl = Enemy.GetComponent<EnemyHealthController>();
-
             // Check for Valid Reference
             if (Enemy != null)
             {
+                // Get Refs
+                ActionController pooledActionControl = Enemy.GetComponent<ActionController>();
+                AddOffScreenIndicator pooledAddIndicatorScript = Enemy.GetComponent<AddOffScreenIndicator>();
+                OnScreenIndicator pooledOnIndicatorScript = Enemy.GetComponent<OnScreenIndicator>();
+                EnemyHealthController pooledHealthControl = Enemy.GetComponent<EnemyHealthController>();
+
                 // Select Spawn Point and Spawn New Enemy from Pool
                 if (AddRandomRangeToSpawnLocation)
                 {

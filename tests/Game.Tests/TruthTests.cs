@@ -1,0 +1,109 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class TruthTests : GameTest
+{
+    PlayerRig.Parts p;
+    TruthController level;
+    Enemy_HammerShip_Move_Controller hammer;
+    Transform core;
+
+    // The Truth scene: the player's rig and enemies, the level's shell, a power core, the hammer ship
+    // 2000 to the right flying its two waypoints (1000 ahead, then 1000 further right), a tractor
+    // pylon on its way and the tractor beam.
+    void Level()
+    {
+        Scenes.Register();
+        EngineLoop.RegisterScene("Level15", () =>
+        {
+            p = PlayerRig.Build();
+            SerpentDustTests.Enemies(p);
+            SerpentDustTests.Shell(p, level = new GameObject("Truth").AddComponent<TruthController>());
+            level.EnemyGOHolder = new GameObject("Enemies");
+            core = new GameObject("PowerCore").transform;
+            core.position = new Vector3(0, 0, 1500);
+            level.PowerCores.Add(core.gameObject);
+            var ship = new GameObject("HammerShip");
+            ship.transform.position = new Vector3(2000, 0, 0);
+            ship.AddComponent<Rigidbody>().useGravity = false;
+            ship.AddComponent<Animator>();
+            ship.AddComponent<AudioSource>();
+            hammer = ship.AddComponent<Enemy_HammerShip_Move_Controller>();
+            hammer.MaxFlySpeed = 300f;
+            hammer.SpeedAcceleration = 40f;
+            hammer.TractoredEffect = new GameObject("TractoredEffect");
+            hammer.Waypoints.Add(new GameObject("Waypoint0").transform);
+            hammer.Waypoints[0].position = new Vector3(2000, 0, 1000);
+            hammer.Waypoints.Add(new GameObject("Waypoint1").transform);
+            hammer.Waypoints[1].position = new Vector3(3000, 0, 1000);
+            var escape = ship.AddComponent<HammerShipEscape>();
+            escape.Burners.Add(new GameObject("Burner").AddComponent<ParticleSystem>());
+            escape.BlastOff = AudioClip.Create("BlastOff", 4410, 1, 44100, false);
+            level.HammerShip = ship;
+            level.HammerShipHoldPos = hammer.Waypoints[0];
+            level.TractorPylons.Add(new GameObject("Pylon"));
+            level.TractorPylons[0].transform.position = new Vector3(2000, 0, 1200);
+            level.TractorBeam = new GameObject("TractorBeam").AddComponent<LineRenderer>();
+            level.TractorBeam.gameObject.SetActive(false);
+        });
+        SceneManager.LoadScene(15);
+        Frames(2);
+    }
+
+    [Fact]
+    public void J37_PowerCoreWave_TractorNearAPylonOnce_EscapeGoesOffAfter10s()
+    {
+        Random.InitState(15);
+        Level();
+        Assert.Equal("Track15", AudioManager.AudioControl.BGMusicAudioSource.clip.name);
+
+        level.AttackPowerCore(core.gameObject, core, 3);
+        var wave = p.Pool.EnemyScouts.Where(s => s.activeSelf).ToList();
+        Assert.Equal(3, wave.Count);
+        Assert.All(wave, s => Assert.InRange(Vector3.Distance(s.transform.position, core.position), 49f, 51f));
+        Assert.All(wave, s => Assert.Same(core.gameObject, s.GetComponent<ActionController>().AITarget));
+        Assert.All(wave, s => Assert.Equal("PowerCoreEnemyKillCount", s.GetComponent<EnemyHealthController>().BlockNameToCallOnDeath));
+        Assert.All(wave, s => Assert.True(s.GetComponent<OnScreenIndicator>().isObjective));
+
+        level.StartTractorHammerShip();
+        Vector3 caught = Vector3.zero;
+        for (int i = 0; i < 1000 && !hammer.Tractored; i++) { Frames(1); caught = hammer.transform.position; }
+        Assert.True(hammer.Tractored);
+        Assert.InRange(Vector3.Distance(caught, level.TractorPylons[0].transform.position), 740f, 750f);
+        Assert.Equal(caught, level.TractorBeam.GetPosition(1));
+        EngineLoop.Run(2f);
+        Assert.Equal(new[] { "HoldHammerDialogue" }, p.Flowchart.ExecutedBlocks);
+        Assert.Equal(0f, hammer.FlySpeed);
+        Assert.True(hammer.TractoredEffect.activeSelf);
+
+        level.StopTractorHammerShip();
+        hammer.GetComponent<HammerShipEscape>().EscapeGo();
+        EngineLoop.Run(9.9f);
+        Assert.True(hammer.gameObject.activeSelf);
+        Frames(6);
+        Assert.False(hammer.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void HammerShip_StopsAtAWaypoint_AndTurnsToTheNextBeforeFlyingOn()
+    {
+        Level();
+        for (int i = 0; i < 2000 && !hammer.WaitToRotate; i++) Frames(1);
+        Assert.InRange(Vector3.Distance(hammer.transform.position, hammer.Waypoints[0].position), 90f, 100f);
+        for (int i = 0; i < 2000 && hammer.WaitToRotate; i++) Frames(1);
+        Assert.Same(hammer.Waypoints[1], hammer.WaypointDestination);
+        Assert.InRange(Vector3.Angle(hammer.transform.forward, hammer.Waypoints[1].position - hammer.transform.position), 0f, 1f);
+    }
+
+    [Fact]
+    public void AWaveLargerThanThePool_SpawnsWhatThePoolHolds()
+    {
+        Level();
+        level.AttackPowerCore(core.gameObject, core, 8);
+        Assert.Equal(6, level.CurrentSpawnedEnemies.Count);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}
