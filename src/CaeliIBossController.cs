@@ -50,9 +50,8 @@ public class CaeliIBossController : MonoBehaviour
         ObstacleHit = false;
         OverShootTarget = false;
         WayPoints = GameObject.FindGameObjectsWithTag("EnemyWayPoints");
-        // Random.Range with ints excludes the upper bound, so the last waypoint is never picked.
         // At least one object must be tagged "EnemyWayPoints".
-        Destination = WayPoints[Random.Range(0, WayPoints.Length - 1)].transform;
+        Destination = WayPoints[Random.Range(0, WayPoints.Length)].transform;
 
     }
 
@@ -144,7 +143,7 @@ public class CaeliIBossController : MonoBehaviour
         }
         if(PlayerDistance <= 200 && !OverShootTarget)
         {
-            Destination = WayPoints[Random.Range(0, WayPoints.Length - 1)].transform;
+            Destination = WayPoints[Random.Range(0, WayPoints.Length)].transform;
             OverShootTarget = true;
         }
         if(OverShootTarget)

@@ -116,9 +116,7 @@ public class CaeliIBossWeaponController : MonoBehaviour {
             CarpetBombTimer = 0;
         }
 
-        // The index reads PercentHealthEnemySpawn directly, so the array needs an entry for every
-        // threshold that can be reached.
-        if (OverallHealth < (TotalMaxHealth * PercentHealthEnemySpawn[CurrentEnemyHealthToSpawnEnemy]) && SpawnedEnemy == false) {
+        if (CurrentEnemyHealthToSpawnEnemy < PercentHealthEnemySpawn.Length && OverallHealth < (TotalMaxHealth * PercentHealthEnemySpawn[CurrentEnemyHealthToSpawnEnemy]) && SpawnedEnemy == false) {
             // The first three thresholds (indices 0 to 2) each bring one scout near the player,
             // and later ones bring two.
             if (CurrentEnemyHealthToSpawnEnemy <= 2) {

@@ -31,10 +31,9 @@ public class CarpetBombController : MonoBehaviour {
 
         ScaleUpTimer += Time.deltaTime;
 
-        // Every ScaleUpTime seconds the target scale grows by ScaleUpIncrement. Growth stops only
-        // when the scale equals MaxScaleValue exactly.
+        // Every ScaleUpTime seconds the target scale grows by ScaleUpIncrement, up to MaxScaleValue.
         if (ScaleUpTimer >= ScaleUpTime && transform.localScale != new Vector3(MaxScaleValue, MaxScaleValue, MaxScaleValue)) {
-            CurrentScale = new Vector3(transform.localScale.z + ScaleUpIncrement, transform.localScale.z + ScaleUpIncrement, transform.localScale.z + ScaleUpIncrement);
+            CurrentScale = Vector3.one * Mathf.Min(transform.localScale.z + ScaleUpIncrement, MaxScaleValue);
             ScaleUpTimer = 0;
         }
 

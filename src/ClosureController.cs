@@ -658,12 +658,10 @@ public class ClosureController : MonoBehaviour
 					}
 				}
 				
-                // Any non-empty DeathBlockToCall turns on the death call, but the block name
-                // stored is always "RespawnEnemy", whatever name was passed.
                 if (DeathBlockToCall != string.Empty)
 				{
 					EHC.CallBlockOnDeath = true;
-					EHC.BlockNameToCallOnDeath = "RespawnEnemy";
+					EHC.BlockNameToCallOnDeath = DeathBlockToCall;
 				}
 				else 
                 {
@@ -675,12 +673,12 @@ public class ClosureController : MonoBehaviour
 				if (AddRandomSpawnPos)
 				{
 						// With AddRandomSpawnPos set, the spawn point is a point 75 units from
-						// this controller's position in a random direction.
-						Enemy.transform.position = transform.position + Random.onUnitSphere * 75;
+						// SpawnLocation in a random direction.
+						Enemy.transform.position = SpawnLocation.position + Random.onUnitSphere * 75;
 				}
 				else 
 				{
-					Enemy.transform.position = transform.position;
+					Enemy.transform.position = SpawnLocation.position;
 				}
 
                 Enemy.SetActive(true);

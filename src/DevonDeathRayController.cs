@@ -69,6 +69,7 @@ public class DevonDeathRayController : MonoBehaviour {
         Player = GameObject.FindGameObjectWithTag("Player");
         PlayerHealthControl = Player.GetComponent<PlayerHealth>();
         EnemyHealth = GetComponent<EnemyHealthController>();
+        DevonPos = transform.position;
 
         ThisLevelFlowChart = GameObject.FindGameObjectWithTag("FlowChart").GetComponent<Flowchart>();
 
@@ -303,8 +304,7 @@ public class DevonDeathRayController : MonoBehaviour {
                 if (DeathRayHit == false)
                 {
                     // Fires from the upper emitter if the player is at or above DevonPos.y,
-                    // otherwise from the lower one. DevonPos is never assigned here, so it stays
-                    // at zero and the split uses world y = 0.
+                    // otherwise from the lower one.
                     if (PlayerPos.y >= DevonPos.y)
                     {
                         RaycastHit hit;

@@ -277,10 +277,9 @@ public class FuriesWingsController : MonoBehaviour
     public void SpawnNewEnemy() // respawn a new enemy
     {
         int TestRand = Random.Range(0, 10);
-        // The integer upper bound is exclusive, so the last waypoint is never chosen and a single
-        // waypoint gives index 0. 0 to 7 spawns a scout, about 80%.
-        if(TestRand < 8) { SpawnEnemies(0,1,EWP[Random.Range(0, EWP.Length-1)].transform.position, false, false, true, null, "EnemyDeath"); } // spawn scout
-        else { SpawnEnemies(1,1,EWP[Random.Range(0, EWP.Length-1)].transform.position, false, false, true, null, "EnemyDeath");} // spawn destroyer
+        // 0 to 7 spawns a scout, about 80%.
+        if(TestRand < 8) { SpawnEnemies(0,1,EWP[Random.Range(0, EWP.Length)].transform.position, false, false, true, null, "EnemyDeath"); } // spawn scout
+        else { SpawnEnemies(1,1,EWP[Random.Range(0, EWP.Length)].transform.position, false, false, true, null, "EnemyDeath");} // spawn destroyer
     }
     public void SpawnCruiserProtector() // spawn protectors for a crusier if vital core attack active
     {

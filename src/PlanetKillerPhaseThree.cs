@@ -334,6 +334,7 @@ public class PlanetKillerPhaseThree : MonoBehaviour
 				}
 
 				// Now that we've removed the inactive towers, pick our gun toewr to go up
+				if (GunTowers.Count == 0) return;
 				GunTowerNum = Random.Range(0, GunTowers.Count);
 
 				ChosenGunTower = GunTowers[GunTowerNum];

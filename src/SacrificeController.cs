@@ -294,21 +294,16 @@ public class SacrificeController : MonoBehaviour
                 return;
             }
 
-            //Get Enemy Components
-            EnemyActionControl = Enemy.GetComponent<ActionController>();
-            EnemyMoveControl = Enemy.GetComponent<EnemyScoutController>();
-            EnemyOffScreenInd = Enemy.GetComponent<AddOffScreenIndicator>();
-            EnemyOnScreenInd = Enemy.GetComponent<OnScreenIndicator>();
-            EnemyHealth = Enemy.GetComponent<EnemyHealthController>();
-            EnemyWeaponControl = Enemy.GetComponent<EnemyWeaponController>();
-
-            
-
-
-            // The components above are fetched before this null check, so a null from the pool
-            // fails on GetComponent before this line is reached.
             if (Enemy != null)
             {
+                //Get Enemy Components
+                EnemyActionControl = Enemy.GetComponent<ActionController>();
+                EnemyMoveControl = Enemy.GetComponent<EnemyScoutController>();
+                EnemyOffScreenInd = Enemy.GetComponent<AddOffScreenIndicator>();
+                EnemyOnScreenInd = Enemy.GetComponent<OnScreenIndicator>();
+                EnemyHealth = Enemy.GetComponent<EnemyHealthController>();
+                EnemyWeaponControl = Enemy.GetComponent<EnemyWeaponController>();
+
                 //Add a random range around sPawn location to spread out spawns
                 if (AddRandomRangeToSpawnLocation)
                 {
