@@ -60,7 +60,7 @@ public static class Scenes
     /// <summary>The music prefab the menus and loading screen instantiate when none is alive.</summary>
     static GameObject AudioManagerPrefab()
     {
-        var go = new GameObject("AudioManagerGO");
+        var go = new GameObject("AudioManagerGO") { tag = "AudioManager" };
         var audio = go.AddComponent<AudioManager>();
         audio.BGMusicAudioSource = new GameObject("BGMusic").AddComponent<AudioSource>();
         audio.CombatMusicAudioSource = new GameObject("CombatMusic").AddComponent<AudioSource>();

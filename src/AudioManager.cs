@@ -258,8 +258,10 @@ public class AudioManager : MonoBehaviour
 
     public void LevelFinishing()
     {
-        // Repeats every 0.05 seconds after a 0.1 second delay until FadeOutBGMusic cancels itself.
+        // Repeats every 0.05 seconds after a 0.1 second delay until FadeOutBGMusic cancels itself;
+        // a fade-in still running would start the music again.
         InvokeRepeating("FadeOutBGMusic", .1f, .05f);
+        CancelInvoke("StartBGMusic");
     }
 
     public void FadeInNewMusic(int TrackNumber)

@@ -29,6 +29,12 @@ public class AudioTests : GameTest
         Assert.Equal(0f, audio.BGMusicAudioSource.volume);
         Assert.False(audio.BGMusicAudioSource.isPlaying);
         Assert.Empty(EngineLoop.Exceptions);
+
+        audio.LoadedNewLevel(6);
+        EngineLoop.Run(0.3f);
+        audio.LevelFinishing();
+        EngineLoop.Run(2f);
+        Assert.False(audio.BGMusicAudioSource.isPlaying);
     }
 
     [Fact]

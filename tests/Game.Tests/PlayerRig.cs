@@ -238,7 +238,7 @@ public static class PlayerRig
 
     static void BuildAudioManager()
     {
-        var audio = new GameObject("AudioManagerGO").AddComponent<AudioManager>();
+        var audio = new GameObject("AudioManagerGO") { tag = "AudioManager" }.AddComponent<AudioManager>();
         audio.BGMusicAudioSource = Go("BGMusic", audio.transform).AddComponent<AudioSource>();
         audio.CombatMusicAudioSource = Go("CombatMusic", audio.transform).AddComponent<AudioSource>();
         audio.BackGroundMusicMixer = new UnityEngine.Audio.AudioMixer { name = "BackGroundMusic" };
