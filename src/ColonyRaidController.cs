@@ -308,9 +308,9 @@ public class ColonyRaidController : MonoBehaviour
         }
 
         // Refinery reinforcements come two at a time whenever the current group is gone. Starting
-        // from 10, StartMissionFour spends 2 and this spends 2 while more than 2 remain: 8, 6, 4,
-        // 2. That makes 10 ships in all.
-        if (StartDestroyRefinery == true && EnemiesActiveCheck() == false && TotalNumEnemiesToSpawnAtRefinery > 2)
+        // from 10, StartMissionFour spends 2 and this spends 2 while any remain: 8, 6, 4, 2, 0.
+        // That makes 10 ships in all.
+        if (StartDestroyRefinery == true && EnemiesActiveCheck() == false && TotalNumEnemiesToSpawnAtRefinery > 0)
         {
             SpawnEnemies(2, MainRefineryPeices[1].transform.position, true, true, false);
             TotalNumEnemiesToSpawnAtRefinery = TotalNumEnemiesToSpawnAtRefinery - 2;

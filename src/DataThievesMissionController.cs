@@ -287,9 +287,8 @@ public class DataThievesMissionController : MonoBehaviour {
             {
                 //Make Ship Leave the area by flying off, speeding the TransportShip up over time
                 TransportShipSpeed += Time.deltaTime;
-                // Translate defaults to local space but is given a world-space forward vector
-                // here, so the actual direction depends on the ship's rotation.
-                TransportShip.transform.Translate(TransportShip.transform.forward * Mathf.MoveTowards(TransportShipSpeed, 100, TransportShipSpeed));
+                // The forward vector is in world space, so it is applied in world space.
+                TransportShip.transform.Translate(TransportShip.transform.forward * Mathf.MoveTowards(TransportShipSpeed, 100, TransportShipSpeed), Space.World);
 
                 //Scale the TransportShip Particle Systems with its speed
                 ParticleSystem[] TransportShipParticleSystems = TransportShip.GetComponentsInChildren<ParticleSystem>();

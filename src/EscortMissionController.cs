@@ -492,8 +492,7 @@ public class EscortMissionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Credits are not added directly; the inventory picks up CreditsToAdd and the notification
-    /// flag itself.
+    /// Credits go into the player's inventory count; the inventory shows the notification itself.
     /// </summary>
     public void AwardCredits(int Credits)
     {
@@ -504,7 +503,7 @@ public class EscortMissionController : MonoBehaviour
 
         PlayerInventory.PlusInventoryIndicator.text = "+" + Credits.ToString() + " Credits";
 
-        PlayerInventory.CreditsToAdd = Credits;
+        PlayerInventory.PlayerCredits += Credits;
 
 
     }

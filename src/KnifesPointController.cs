@@ -95,8 +95,8 @@ public class KnifesPointController : MonoBehaviour {
         PlayerControl = Player.GetComponent<ShipMovement>();
         PlayerFuelControl = Player.GetComponent<PlayerWarpFuel>();
         PlayerControl.MissionStartPos = PlayerWarpInStartPos;
-        // Warp-in start position must be set before Warping so the ship begins its warp from that
-        // transform.
+        // WarpToPos too, in case the ship's Start has already read MissionStartPos.
+        PlayerControl.WarpToPos = PlayerWarpInStartPos.position;
         PlayerControl.Warping = true;
 
         if(!Fader.gameObject.activeInHierarchy)

@@ -201,7 +201,7 @@ public class PatrolMissionController : MonoBehaviour {
             {
                 if (PlayerHealthControl.isDead == false)
                 {
-                    if (LevelBoundaryControl.PlayerOOBFail == false)
+                    if (LevelBoundaryControl.PlayerOOBFail == false && TransportShipDeath == false)
                     {
                         PlayerStats.LastFinishedLevel = ThisEpisodeNumber;
                         PlayerStats.UpdatePlayerStats();
@@ -243,7 +243,7 @@ public class PatrolMissionController : MonoBehaviour {
             // Speed grows by 1 per second. MoveTowards(s, 100, s) returns 100 once s reaches 50,
             // so the step size levels off at 100 units per frame.
             TransportShipSpeed += Time.deltaTime;
-            TransportShip.transform.Translate(-TransportShip.transform.forward * Mathf.MoveTowards(TransportShipSpeed,100,TransportShipSpeed));
+            TransportShip.transform.Translate(-TransportShip.transform.forward * Mathf.MoveTowards(TransportShipSpeed,100,TransportShipSpeed), Space.World);
             ParticleSystem[] tempParticleSystems = TransportShip.GetComponentsInChildren<ParticleSystem>();
 
             foreach (ParticleSystem PS in tempParticleSystems)
@@ -568,9 +568,7 @@ public class PatrolMissionController : MonoBehaviour {
 
         foreach (GameObject enemy in EnemiesInScene)
         {
-            // The check is on EnemyHealthController but the code uses EnemyScoutController, so an
-            // enemy that has the first and not the second would throw here.
-            if (enemy.GetComponent<EnemyHealthController>())
+            if (enemy.GetComponent<EnemyScoutController>())
             {
                 enemy.GetComponent<EnemyScoutController>().DialogueOn = true;
             }

@@ -101,6 +101,10 @@ public class UnderFireController : MonoBehaviour
         PlayerHealthControl = Player.GetComponent<PlayerHealth>();
         PlayerControl = Player.GetComponent<ShipMovement>();
         PlayerFuelControl = Player.GetComponent<PlayerWarpFuel>();
+        // Warps the player in to the start point, whether or not the ship's Start has run yet.
+        PlayerControl.MissionStartPos = PlayerWarpInStartPos;
+        PlayerControl.WarpToPos = PlayerWarpInStartPos.position;
+        PlayerControl.Warping = true;
 
         LeftSideLevelTitleText.text = LeftSideLevelTitleTextInfo;
         RightSideLevelTitleText.text = RightSideLevelTitleTextInfo;
