@@ -63,7 +63,7 @@ public class BasicStaticAIEnemyController : MonoBehaviour
 
         
 
-        if (Indicator == null)
+        if (Indicator != null)
         {
             // The colour is saved before being overwritten below, so that OnDisable can restore
             // it.

@@ -30,7 +30,7 @@ public class BasicStaticAIFriendlyController : MonoBehaviour
             PooledObjectControl = FindObjectOfType<PooledObjectController>();
         }
 
-        if (Indicator == null)
+        if (Indicator != null)
         {
             Indicator.GetComponent<NeutralTargetIndicator>().ThisAITarget = gameObject;
             Indicator.GetComponentInChildren<Text>().text = ShipName;

@@ -18,8 +18,8 @@ public class ChildShipPlayerHealth : MonoBehaviour
     }
     private void Update()
     {
-        // Local copies are refreshed every frame so damage below starts from the parent's current
-        // values; UpdatePlayerHealth writes them back.
+        // Local copies are refreshed every frame and on every hit, so damage below starts from the
+        // parent's current values; UpdatePlayerHealth writes them back.
         ShieldHealthValue = ParentPlayerHealthScript.ShieldHealthValue;
         HullHealthValue = ParentPlayerHealthScript.HullHealthValue;
 
@@ -28,6 +28,7 @@ public class ChildShipPlayerHealth : MonoBehaviour
 
         private void OnCollisionEnter(Collision collision)
     {
+        Update();
         // While the ship is barrel rolling, collisions deal no damage and play no grind effect.
         if (!PlayerControl.BarrelRoll)
         {

@@ -76,6 +76,7 @@ public class EnemyFrigateWeaponController : MonoBehaviour {
         ECS.InitialPos = CannonPos [CannonWeaponToFire].transform.position;
         ECS.ShotScaleFactor = 20f;
         ECS.isEnergyShot = false;
+        ECS.PooledObjectControl = PooledObjectControl;
         cannon.SetActive (true);
         CannonShotCounter += 1;
         // Round-robin across muzzles, e.g. with 3 positions the order is 0, 1, 2, 0.

@@ -212,8 +212,8 @@ public class EnemyHealthController : MonoBehaviour
                 OnScreenIndicatorControl = GetComponent<OnScreenIndicator>();
                 OnScreenIndicatorControl.ThisIndicatorsParent = gameObject;
             }
-
-            UpdateHealthUI();
+            // On the first enable the marker's Start, which runs after this, finds and fills the bars.
+            else UpdateHealthUI();
         }
 
         if(GetComponent<AddOffScreenIndicator>())
@@ -597,9 +597,10 @@ public class EnemyHealthController : MonoBehaviour
         {
             // An enemy already marked dead that hits an asteroid explodes at once, without waiting
             // for DeathTime.
-            if(collision.gameObject.tag == "Asteroid" && isDead)
+            if(collision.gameObject.tag == "Asteroid" && isDead && !DeathCalled)
             {
                 Death();
+                DeathCalled = true;
             }
 
             if(collision.gameObject.CompareTag("StasisMissile") && GetComponent<EnemyScoutController>())
@@ -616,7 +617,7 @@ public class EnemyHealthController : MonoBehaviour
 
             // Missiles carry damage through the shield. Whatever the shield cannot absorb goes
             // into the hull. For example, 30 shield against 50 damage leaves 0 shield and takes 20
-            // off the hull. Each branch updates the UI and returns.
+            // off the hull. Each branch updates the UI; the damage effects and flash follow.
             if(collision.gameObject.CompareTag("StandardMissile") || collision.gameObject.CompareTag("HeavyMissile") || collision.gameObject.CompareTag("ThermalMissile") || collision.gameObject.CompareTag("StasisMissile") || collision.gameObject.CompareTag("EnemyTorpedo") && DamageFromEnemy) 
             {
                 NewMissileDamage = collision.gameObject.GetComponent<MissileController>().MissileDamage;
@@ -625,7 +626,6 @@ public class EnemyHealthController : MonoBehaviour
                 {
                     ShieldHealth -= NewMissileDamage;
                     UpdateHealthUI();   
-                    return;
                 }
 
                 else if(ShieldHealth <= NewMissileDamage && ShieldHealth > 0)
@@ -640,7 +640,6 @@ public class EnemyHealthController : MonoBehaviour
                         isDead = true;
                     }
                     UpdateHealthUI();  
-                    return;
                 }
 
                 else if(HullHealth > NewMissileDamage)
@@ -653,7 +652,6 @@ public class EnemyHealthController : MonoBehaviour
                         isDead = true;
                     }
                     UpdateHealthUI(); 
-                    return;
                 }
 
                 else if(HullHealth <= NewMissileDamage)
@@ -661,7 +659,6 @@ public class EnemyHealthController : MonoBehaviour
                     HullHealth = 0;
                     isDead = true;     
                     UpdateHealthUI();          
-                    return;
                 }
                 if(OnScreenIndicatorControl && gameObject.layer == 13)
                 {

@@ -533,9 +533,9 @@ public class EnemyMiningDroneController : MonoBehaviour
 
                 else
                 {
-                    // A nonzero offset aims along the direction from the drone to the offset
-                    // player position, scaled by 500, instead of at a world position.
-                    FireLaser((Player.transform.position + Vector3Lerp - transform.position) * 500);
+                    // A nonzero offset aims from the drone along the direction to the offset player
+                    // position, 500 times as far.
+                    FireLaser(transform.position + (Player.transform.position + Vector3Lerp - transform.position) * 500);
                 }
 
 

@@ -144,7 +144,7 @@ public class EnemyMissileController : MonoBehaviour
         MissileRb.angularVelocity = Vector3.zero;
         InitialFiredPos = Vector3.zero;
         GetComponent<Collider>().enabled = true;
-        GetComponentInChildren<TrailRenderer>().Clear();
+        GetComponentInChildren<TrailRenderer>(true).Clear();
     }
 
     public void MissileExplode()

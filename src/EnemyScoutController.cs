@@ -235,7 +235,7 @@ public class EnemyScoutController : MonoBehaviour {
 				//New Destination if Out Of Bounds hit 
 				Destination = Vector3.zero;
 				//AI is turning Towards the new destination position  
-				RotTo = Quaternion.LookRotation(Destination, WeaponControl.Player.transform.up);
+				RotTo = Quaternion.LookRotation(Destination - transform.position, WeaponControl.Player.transform.up);
 				// Flying back turns five times faster than normal steering.
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, RotTo, TurnTowardsSpeed*5f);
 			}

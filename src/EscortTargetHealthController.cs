@@ -102,8 +102,8 @@ public class EscortTargetHealthController : MonoBehaviour
                 OnScreenIndicatorControl = GetComponent<OnScreenIndicator>();
 
             }
-            OnScreenIndicatorControl.SetNewHealthMax(MaxShieldHealth, MaxHullHealth);
-            OnScreenIndicatorControl.UpdateHealthUI(ShieldHealth, HullHealth);
+            // On the first enable the marker's bars are found in its Start, after this; a hit fills them.
+            else UpdateHealthUI();
         }
 
 
@@ -414,9 +414,10 @@ public class EscortTargetHealthController : MonoBehaviour
 
             return;
         }
-        else if (collision.gameObject.tag == "Asteroid" && isDead)
+        else if (collision.gameObject.tag == "Asteroid" && isDead && !DeathCalled)
         {
             Death();
+            DeathCalled = true;
         }
 
         // Unlike the other weapons, missiles are not blocked by isDead.

@@ -629,12 +629,13 @@ public class FriendlyFighterHealthController : MonoBehaviour
         }
 
         // A ship already marked dead that hits an asteroid explodes immediately, skipping the
-        // remaining delay. Update may call Death again later.
+        // remaining delay, once.
         if (collision.gameObject.tag == "Asteroid")
         {
-            if (isDead == true)
+            if (isDead == true && !DeathCalled)
             {
                 Death();
+                DeathCalled = true;
             }
         }
 

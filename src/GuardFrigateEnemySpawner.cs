@@ -79,15 +79,15 @@ public class GuardFrigateEnemySpawner : MonoBehaviour
                 EnemyShip = PooledObjectControl.GetPooledInstance(PooledObjectControl.EnemyDestroyers);
             }
 
-            ActionController EnemyActionController = EnemyShip.GetComponent<ActionController>();
-            AddOffScreenIndicator EnemyOffScreenIndicator = EnemyShip.GetComponent<AddOffScreenIndicator>();
-            OnScreenIndicator EnemyOnScreenIndicator = EnemyShip.GetComponent<OnScreenIndicator>();
-            EnemyHealthController EnemyHealthControl = EnemyShip.GetComponent<EnemyHealthController>();
-            EnemyScoutController EnemyScoutControl = EnemyShip.GetComponent<EnemyScoutController>();
-            EnemyShipWarpInFromDistance EnemyWarpInFromDistance = EnemyShip.GetComponent<EnemyShipWarpInFromDistance>();
-
             if (EnemyShip != null)
             {
+                ActionController EnemyActionController = EnemyShip.GetComponent<ActionController>();
+                AddOffScreenIndicator EnemyOffScreenIndicator = EnemyShip.GetComponent<AddOffScreenIndicator>();
+                OnScreenIndicator EnemyOnScreenIndicator = EnemyShip.GetComponent<OnScreenIndicator>();
+                EnemyHealthController EnemyHealthControl = EnemyShip.GetComponent<EnemyHealthController>();
+                EnemyScoutController EnemyScoutControl = EnemyShip.GetComponent<EnemyScoutController>();
+                EnemyShipWarpInFromDistance EnemyWarpInFromDistance = EnemyShip.GetComponent<EnemyShipWarpInFromDistance>();
+
                 if (AddRandomRangeToSpawnLocation)
                 {
                     // This places the ship at a random point on a sphere of radius 200 around the

@@ -51,7 +51,7 @@ public class RaedenCommandShipMonitor : MonoBehaviour
                 
                 // Overflow carries into the hull: with 20000 shield, the shield goes to 0 and the
                 // hull loses 55000.
-                if (HealthControl.ShieldHealth < 75000f)
+                if (HealthControl.ShieldHealth <= 75000f)
                 {
                     float TotalShieldDamage = 75000f - HealthControl.ShieldHealth;
                     HealthControl.ShieldHealth = 0f;

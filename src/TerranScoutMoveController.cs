@@ -242,7 +242,7 @@ public class TerranScoutMoveController : MonoBehaviour
             // Out of bounds means the world origin is the way home; the turn runs five times
             // faster to face it quickly.
             Destination = Vector3.zero;
-            RotTo = Quaternion.LookRotation(Destination, WeaponControl.Player.transform.up);
+            RotTo = Quaternion.LookRotation(Destination - rb.position, WeaponControl.Player.transform.up);
             rb.rotation = Quaternion.RotateTowards(rb.rotation, RotTo, TurnTowardsSpeed * 5f);
         }
     }

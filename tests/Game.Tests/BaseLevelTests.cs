@@ -134,4 +134,52 @@ public class BaseLevelTests : GameTest
         b.DisplayAvailableMissions(2);
         Assert.Equal(new[] { true, true, true, false }, b.Missions.Select(m => m.activeSelf));
     }
+
+    // A service bay as the base holds it: a trigger box of 50, its bay message and its own HUD notice.
+    static T Bay<T>(string name, Vector3 at) where T : MonoBehaviour
+    {
+        var go = new GameObject(name);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        go.transform.localScale = new Vector3(50, 50, 50);
+        go.transform.position = at;
+        var message = go.AddComponent<BaseBayMessageControl>();
+        (message.BaseBayText, message.BaseBayTextBG, message.BayMessage) = (HangarTests.Ui<Text>("BayText", null), HangarTests.Ui<Image>("BayBG", null), name);
+        var bay = go.AddComponent<T>();
+        HangarTests.Fill(bay, null);
+        foreach (var f in typeof(T).GetFields())
+        {
+            if (f.FieldType == typeof(string)) f.SetValue(bay, f.Name);
+            if (f.FieldType == typeof(BaseBayMessageControl)) f.SetValue(bay, message);
+        }
+        ((Text)typeof(T).GetField("BaseBayText").GetValue(bay)).color = Color.green;
+        return bay;
+    }
+
+    [Fact]
+    public void J13_RepairAndFuelBays_BlinkTheirLastNoticeWhileThePlayerIsInside_AndClearItAllOnExit()
+    {
+        var (l, b) = Base(Vector3.zero);
+        HullRepairBayController repair = null;
+        FuelBayController fuel = null;
+        EngineLoop.Build(() =>
+        {
+            repair = Bay<HullRepairBayController>("RepairBay", Vector3.zero);
+            fuel = Bay<FuelBayController>("FuelBay", new Vector3(500, 0, 0));
+        });
+        var alphas = Enumerable.Range(0, 10).Select(i => { Frames(1); return repair.BaseBayText.color.a; }).ToList();
+        Assert.Equal("HullRepairedNotification", repair.BaseBayText.text);
+        Assert.True(alphas.Min() < 0.3f && alphas.Max() > 0.7f);
+        Assert.True(repair.HullBayMessageControl.ShowInfo);
+        Assert.Equal("", fuel.BaseBayText.text);
+
+        l.P.Ship.transform.position = new Vector3(500, 0, 0);
+        Frames(2);
+        Assert.Equal(("", Color.green, false, Color.clear), (repair.BaseBayText.text, repair.BaseBayText.color, repair.HullBayMessageControl.ShowInfo, repair.BaseBayTextBG.color));
+        Assert.Equal("RefueledNotification", fuel.BaseBayText.text);
+
+        l.P.Ship.transform.position = new Vector3(-500, 0, 0);
+        Frames(2);
+        Assert.Equal(("", Color.green, false, Color.clear), (fuel.BaseBayText.text, fuel.BaseBayText.color, fuel.FuelBayMessageControl.ShowInfo, fuel.BaseBayTextBG.color));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

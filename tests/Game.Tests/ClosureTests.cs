@@ -11,7 +11,7 @@ public class ClosureTests : GameTest
     MainCarrierWeaponController weapon;
     GameObject terra;
 
-    void Level()
+    void Level(System.Action more = null)
     {
         LoadLevel(20, () =>
         {
@@ -51,6 +51,7 @@ public class ClosureTests : GameTest
             weapon.MoveSpeed = 500f;
             weapon.TerraDeathBlockName = "TerraDeath";
             level.MainCarrierWeapon = weapon;
+            more?.Invoke();
         });
         Frames(2);
     }
@@ -106,5 +107,86 @@ public class ClosureTests : GameTest
             Assert.Equal("GuardDown", e.GetComponent<EnemyHealthController>().BlockNameToCallOnDeath);
             Assert.True(e.GetComponent<ActionController>().HuntPlayer);
         });
+    }
+
+    [Fact]
+    public void J43_PhaseOneSpawners_RingTheirWavesAt75_ClearWhatThePoolKept_AndTheirBombsChaseThePlayer()
+    {
+        Random.InitState(5);
+        Level(() =>
+        {
+            var bomb = Go("ProximityBomb", null, "Enemy");
+            bomb.SetActive(false);
+            bomb.AddComponent<Rigidbody>().useGravity = false;
+            bomb.AddComponent<SphereCollider>().radius = 2f;
+            bomb.AddComponent<EnemyHealthController>().EnemyType = EnemyHealthController.EnemyClass.Mine;
+            bomb.AddComponent<CloakBombController>().Damage = 10f;
+            p.Pool.ProximityBombPrefab = EngineLoop.MarkAsPrefab(bomb);
+            foreach (float x in new[] { 3000f, -3000f })
+            {
+                var spawner = Go("Spawner").AddComponent<ClosureEnemySpawner>();
+                spawner.transform.position = new Vector3(x, 0, 0);
+                spawner.EnemyGOHolder = level.EnemyGOHolder.transform;
+                level.EnemySpawnersP1.Add(spawner);
+            }
+        });
+        level.SpawnEnemies(4, level.EnemySpawnersP1[0].transform, 0, false, terra, true, false, "GuardDown");
+        foreach (var e in p.Pool.EnemyScouts) e.SetActive(false);
+
+        level.SpawnFrigates();
+        var scouts = p.Pool.EnemyScouts.Where(e => e.activeSelf).ToList();
+        Assert.Equal(4, scouts.Count);
+        foreach (var spawner in level.EnemySpawnersP1)
+            Assert.Equal(2, scouts.Count(e => Mathf.Abs(Vector3.Distance(e.transform.position, spawner.transform.position) - 75f) < 0.1f));
+        Assert.All(scouts, e =>
+        {
+            var ai = e.GetComponent<ActionController>();
+            Assert.Equal((true, false, null), (ai.HuntPlayer, ai.CreateOwnWayPoints, ai.ProtectTarget));
+            Assert.Equal((false, ""), (e.GetComponent<EnemyHealthController>().CallBlockOnDeath, e.GetComponent<EnemyHealthController>().BlockNameToCallOnDeath));
+            Assert.Same(level.EnemyGOHolder.transform, e.transform.parent);
+        });
+
+        level.SpawnDestroyers();
+        Assert.Equal(4, p.Pool.EnemyDestroyers.Count(e => e.activeSelf));
+        level.SpawnBombs();
+        var bombs = p.Pool.ProximityBombs.Where(b => b.activeSelf).ToList();
+        Assert.Equal(6, bombs.Count);
+        Assert.All(bombs, b => Assert.Same(p.Ship, b.GetComponent<CloakBombController>().Target));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J43_WeaponLeavingTheBoundaryBeforeTheCountdown_FiresItself_StopsTheCarrier_AndStrikesTerrasSurface()
+    {
+        Level(() =>
+        {
+            var boundary = GameObject.FindWithTag("LevelBoundary").AddComponent<BoxCollider>();
+            boundary.isTrigger = true;
+            boundary.size = Vector3.one * 4000f;
+            weapon.gameObject.AddComponent<Rigidbody>().useGravity = false;
+            weapon.gameObject.AddComponent<SphereCollider>().radius = 20f;
+            terra.transform.position = new Vector3(0, 0, 14000);
+            terra.AddComponent<SphereCollider>().radius = 9500f;
+        });
+        level.MoveCarrierSpeed = 1000f;
+        level.StartCarrierMoving();
+        for (int i = 0; i < 200 && !weapon.Shoot; i++) Frames(1);
+        Assert.True(weapon.Shoot);
+        Assert.InRange(weapon.transform.position.z, 2000f, 2100f);
+        Assert.Null(weapon.transform.parent);
+        Assert.False(level.MoveCarrier);
+        Vector3 carrier = level.BossCarrier.transform.position;
+
+        Frames(26);
+        Assert.Single(p.Flowchart.ExecutedBlocks, "TerraDeath");
+        Assert.Equal(carrier, level.BossCarrier.transform.position);
+        for (int i = 0; i < 400 && weapon.gameObject.activeSelf; i++) Frames(1);
+        Assert.False(weapon.gameObject.activeSelf);
+        Assert.InRange(weapon.TerraDistance, 9400f, 9600f);
+        Assert.True(level.TerraHit);
+        for (int i = 0; i < 300 && level.TerraHit; i++) Frames(1);
+        Assert.Same(level.TerraDeathMaterial, level.TerraMeshRenderer.material);
+        Assert.Single(p.Flowchart.ExecutedBlocks, "TerraDeath");
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }

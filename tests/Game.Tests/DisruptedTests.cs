@@ -128,4 +128,54 @@ public class DisruptedTests : GameTest
         Assert.True(next.activeSelf);
         Assert.False(cam.gameObject.activeSelf);
     }
+
+    // The hammer ship patrolling in open space (its casts from its own centre), the player at `playerAt`.
+    HammerShipPatrolPerimeter Patrol(Vector3 playerAt, params Vector3[] wayPoints)
+    {
+        HammerShipPatrolPerimeter ship = null;
+        EngineLoop.Build(() =>
+        {
+            p = PlayerRig.Build(playerAt);
+            var go = new GameObject("HammerShip");
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<AudioSource>();
+            ship = go.AddComponent<HammerShipPatrolPerimeter>();
+            foreach (var w in wayPoints) ship.PatrolWayPoints.Add(new GameObject("WayPoint") { transform = { position = w } }.transform);
+            ship.RayCastForwardPos = ship.RayCastUpPos = ship.RayCastDownPos = ship.RayCastLeftPos = ship.RayCastRightPos = go.transform;
+            (ship.MaxFlySpeed, ship.Acceleration, ship.TurnSpeed) = (200f, 100f, 2f);
+        });
+        return ship;
+    }
+
+    [Fact]
+    public void HammerShipPatrol_HeadsForTheWaypointNearestThePlayer_StopsWithin100FacingHim_AndFollowsWhenHeMoves()
+    {
+        var ship = Patrol(new Vector3(0, 0, 1500), new Vector3(1000, 0, 2000), new Vector3(1000, 0, -2000));
+        EngineLoop.Run(2f);
+        Assert.InRange(ship.FlySpeed, 199f, 200f);
+        Assert.InRange(Vector3.Angle(ship.transform.forward, ship.PatrolWayPoints[0].position - ship.transform.position), 0f, 1f);
+
+        for (int i = 0; i < 1500 && ship.TargetDistance > 100; i++) Frames(1);
+        Frames(5);
+        Assert.Equal(0f, ship.FlySpeed);
+        EngineLoop.Run(2f);
+        Assert.InRange(Vector3.Angle(ship.transform.forward, p.Ship.transform.position - ship.transform.position), 0f, 1f);
+
+        p.Ship.transform.position = new Vector3(0, 0, -1500);
+        EngineLoop.Run(1f);
+        Assert.InRange(ship.TargetDistance, 3800f, 4000f);
+        Assert.InRange(ship.FlySpeed, 95f, 101f);
+    }
+
+    [Fact]
+    public void HammerShipPatrol_SteersOffAWallBesideIt()
+    {
+        var ship = Patrol(new Vector3(0, 0, 2900), new Vector3(0, 0, 3000));
+        var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+        wall.size = new Vector3(2, 100, 600);
+        wall.transform.position = new Vector3(-15, 0, 300);
+        EngineLoop.Run(1f);
+        Assert.InRange(ship.transform.position.x, 3f, 10f);
+        Assert.True(ship.transform.forward.x > 0.05f);
+    }
 }

@@ -181,4 +181,34 @@ public class EffectsTests : GameTest
         ship.gameObject.SetActive(false);
         Assert.False(trail.activeSelf);
     }
+
+    [Fact]
+    public void J24_LaserImpactLightFollowsItsParticleCount_AndTheSUEffectsRemoveThemselvesOnTime()
+    {
+        SU_LaserImpact impact = null, unlit = null;
+        SU_Explosion explosion = null;
+        Light light = null;
+        EngineLoop.Build(() =>
+        {
+            impact = Make<SU_LaserImpact>("LaserImpact");
+            var ps = impact.gameObject.AddComponent<ParticleSystem>();
+            var emission = ps.emission;
+            emission.rateOverTime = 50f;
+            light = new GameObject("Light").AddComponent<Light>();
+            light.transform.SetParent(impact.transform, false);
+            unlit = Make<SU_LaserImpact>("UnlitImpact");
+            unlit.gameObject.AddComponent<ParticleSystem>();
+            explosion = Make<SU_Explosion>("Explosion");
+            explosion.destroyAfterSeconds = 2f;
+        });
+        Assert.Equal(new Vector3(0f, 5f, 0f), light.transform.localPosition);
+        EngineLoop.Run(0.5f);
+        Assert.InRange(light.intensity, 0.45f, 0.55f);
+        EngineLoop.Run(0.52f);
+        Assert.True(impact == null && unlit == null);
+        Assert.True(explosion != null);
+        EngineLoop.Run(1f);
+        Assert.True(explosion == null);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -123,4 +123,60 @@ public class HealthTests : GameTest
         Frames(2);
         Assert.True(p.Energy.HeatValue > 0.85f);
     }
+
+    // An enemy gun shot flying in from the right along x, at the height of the ship's wings.
+    EnemyShotController Shot(float damage, float x = 30f)
+    {
+        var go = new GameObject("EnemyShot") { layer = 12 };
+        go.SetActive(false);
+        go.AddComponent<Rigidbody>().useGravity = false;
+        go.AddComponent<SphereCollider>().radius = 0.5f;
+        var shot = go.AddComponent<EnemyShotController>();
+        shot.CollisionImpact = new GameObject("Impact").AddComponent<ParticleSystem>();
+        shot.PooledObjectControl = p.Pool;
+        shot.ShotDamage = damage;
+        shot.ShotSpeed = 250f;
+        shot.ShotRange = 1000f;
+        shot.InitialPos = go.transform.position = new Vector3(x, 0f, 0f);
+        go.transform.rotation = Quaternion.LookRotation(Vector3.left);
+        go.SetActive(true);
+        return shot;
+    }
+
+    [Fact]
+    public void J17_AnEnemyShotOnTheHullLowersTheShield_ThenTheHullOnceTheShieldIsGone_NotInABarrelRoll()
+    {
+        EngineLoop.Build(() => PlayerRig.AddHullColliders(p = PlayerRig.Build()));
+        Frames(1);
+        var first = Shot(30f);
+        Frames(10);
+        Assert.False(first.gameObject.activeSelf);
+        Assert.Equal(70f, p.Health.ShieldHealthValue);
+        Assert.Equal(200f, p.Health.HullHealthValue);
+        Assert.False(p.Health.CanRegenShields);
+
+        p.Health.ShieldHealthValue = 0f;
+        Frames(1);
+        Shot(30f);
+        Frames(10);
+        Assert.Equal(0f, p.Health.ShieldHealthValue);
+        Assert.Equal(170f, p.Health.HullHealthValue);
+
+        p.Movement.BarrelRoll = true;
+        Shot(30f);
+        Frames(10);
+        Assert.Equal(170f, p.Health.HullHealthValue);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J17_AShotInTheSamePhysicsStepAsABomb_KeepsTheBombDamage()
+    {
+        EngineLoop.Build(() => PlayerRig.AddHullColliders(p = PlayerRig.Build()));
+        Frames(1);
+        Shot(30f, 11f);
+        p.Health.TakeBombDamage(20f);
+        Frames(1);
+        Assert.Equal(50f, p.Health.ShieldHealthValue);
+    }
 }

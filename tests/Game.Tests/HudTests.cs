@@ -221,4 +221,45 @@ public class HudTests : GameTest
         Assert.False(marker.GetComponentInChildren<Text>().enabled);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void J18_NeutralMarker_ShowsTheAIShipsHealth_AndItsDistanceWhileHovered_AndHidesBehindTheShipOrBeyondViewDistance()
+    {
+        NeutralTargetIndicator marker = null;
+        AITargetHealthController freighter = null;
+        EngineLoop.Build(() =>
+        {
+            p = PlayerRig.Build();
+            freighter = new GameObject("Freighter").AddComponent<AITargetHealthController>();
+            freighter.transform.position = new Vector3(0f, 0f, 500f);
+            freighter.MaxShieldHealth = 200f;
+            freighter.MaxHullHealth = 300f;
+            var image = new GameObject("NeutralMarker", typeof(RectTransform)).AddComponent<Image>();
+            image.transform.SetParent(p.IndicatorCanvas, false);
+            image.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 100f);
+            marker = image.gameObject.AddComponent<NeutralTargetIndicator>();
+            marker.ThisAITarget = freighter.gameObject;
+            marker.IndicatorColor = Color.green;
+            marker.ShieldHealthSlider = Child<Slider>(image.transform);
+            marker.HullHealthSlider = Child<Slider>(image.transform);
+            marker.DistanceText = Child<Text>(image.transform);
+            marker.Name = Child<Text>(image.transform);
+        });
+        Frames(5);
+        Assert.Equal((200f, 300f), (marker.ShieldHealthSlider.maxValue, marker.HullHealthSlider.maxValue));
+        freighter.TakeBombDamage(250f);
+        Frames(2);
+        Assert.Equal((0f, 250f), (marker.ShieldHealthSlider.value, marker.HullHealthSlider.value));
+        Assert.True(marker.GetComponent<Image>().enabled && marker.Name.enabled);
+        Assert.True(marker.DistanceText.enabled);
+        Assert.Equal("500 m", marker.DistanceText.text);
+
+        foreach (float z in new[] { -100f, 2000f })
+        {
+            freighter.transform.position = new Vector3(0f, 0f, z);
+            Frames(2);
+            Assert.False(marker.GetComponent<Image>().enabled || marker.Name.enabled || marker.DistanceText.enabled);
+        }
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -30,9 +30,8 @@ public class MissionTests : GameTest
         {
             p = PlayerRig.Build(new Vector3(0, 0, -300));
             p.Pool.EnemyScoutPrefab = Scout();
-            p.Pool.EnemyPlasmaShotPrefab = Shot("EnemyPlasmaShot");
-            p.Pool.EnemyGunShotPrefab = Shot("EnemyGunShot");
-            Explosions(p.Pool.gameObject);
+            EnemyRig.Shots(p.Pool, 6);
+            EnemyRig.Explosions(p.Pool);
             objectives = Objectives();
             boundary = Boundary();
             var go = Go("LevelController", "LevelController");
@@ -45,21 +44,6 @@ public class MissionTests : GameTest
         SceneManager.LoadScene(index);
         Frames(2);
         return level;
-    }
-
-    // The pooled ship explosions beside the pools, and the scene's tagged ship explosion effect.
-    static void Explosions(GameObject pool)
-    {
-        var explosions = pool.AddComponent<PooledExplosionController>();
-        var boom = Go("SmallExplosion", "ShipExplosionEffect");
-        boom.AddComponent<ParticleSystem>();
-        boom.AddComponent<AudioSource>();
-        boom.AddComponent<ExplosionsParticleSystemScaler>();
-        explosions.SmallShipExplosionPrefabs = new[] { EngineLoop.MarkAsPrefab(UnityEngine.Object.Instantiate(boom)) };
-        explosions.LargeShipExplosionPrefab = EngineLoop.MarkAsPrefab(UnityEngine.Object.Instantiate(boom));
-        explosions.SmallExplosionsHolder = Go("SmallExplosions").transform;
-        explosions.LargeExplosionsHolder = Go("LargeExplosions").transform;
-        explosions.NumSmallExplosionsToPool = explosions.NumLargeExplosionsToPool = 2;
     }
 
     static string SceneName(int index) { return index == 2 ? "Tutorial" : "Level" + index; }
@@ -115,48 +99,15 @@ public class MissionTests : GameTest
 
     static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
 
-    static GameObject Shot(string name)
-    {
-        var go = Go(name);
-        go.layer = 12;
-        go.AddComponent<Rigidbody>().useGravity = false;
-        go.AddComponent<SphereCollider>().radius = 0.5f;
-        go.AddComponent<EnemyShotController>().CollisionImpact = Go("Impact", null, go.transform).AddComponent<ParticleSystem>();
-        return EngineLoop.MarkAsPrefab(go);
-    }
-
-    // An enemy scout as its prefab holds it (inactive: the pool hands it out).
+    // An enemy scout as its prefab holds it (inactive: the pool hands it out), its HUD markers
+    // switched off (the marker pools are the HUD's part).
     static GameObject Scout()
     {
-        var go = Go("EnemyScout", "Enemy");
-        go.layer = 13;
-        go.SetActive(false);
-        go.AddComponent<Rigidbody>().useGravity = false;
-        go.AddComponent<SphereCollider>().radius = 3f;
-        go.AddComponent<AudioSource>();
-        foreach (string t in new[] { "FwdRCPos", "BwdRCPos", "LeftRCPos", "RightRCPos", "UpRCPos", "DownRCPos" }) Go(t, t, go.transform);
-        var health = go.AddComponent<EnemyHealthController>();
-        health.EnemyType = EnemyHealthController.EnemyClass.Scout;
-        health.DamageParticleEffects = new ParticleSystem[0];
-        var action = go.AddComponent<ActionController>();
-        action.NumWayPointsToCreate = 3;
-        action.PlayerOverShootTimerLimit = 2f;
-        var weapons = go.AddComponent<EnemyWeaponController>();
-        weapons.EnemyShotSpeed = 400f;
+        var go = EnemyRig.Ship("EnemyScout", EnemyHealthController.EnemyClass.Scout, true);
+        var weapons = go.GetComponent<EnemyWeaponController>();
         weapons.ShipEnergyDamage = 4f;
         weapons.ShipCannonDamage = 6f;
-        weapons.EnergyWeaponAudio = new[] { Clip("Plasma") };
-        weapons.CannonWeaponAudio = new[] { Clip("Gun") };
-        weapons.LeftEnergyWeaponPos.Add(Go("LeftGun", null, go.transform).transform);
-        weapons.RightEnergyWeaponPos.Add(Go("RightGun", null, go.transform).transform);
-        go.AddComponent<EnemyScoutController>().EnemyFlyingSound = Clip("Engine");
-        // Its HUD markers, switched off here (the marker pools are the HUD's part).
-        var marker = go.AddComponent<OnScreenIndicator>();
-        marker.enabled = false;
-        marker.ShieldHealthSlider = Go("ShieldBar", null, go.transform).AddComponent<Slider>();
-        marker.HullHealthSlider = Go("HullBar", null, go.transform).AddComponent<Slider>();
-        go.AddComponent<AddOffScreenIndicator>().enabled = false;
-        return EngineLoop.MarkAsPrefab(go);
+        return go;
     }
 
     List<GameObject> ActiveScouts() { return p.Pool.EnemyScouts.Where(s => s.activeInHierarchy).ToList(); }

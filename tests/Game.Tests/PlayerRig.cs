@@ -277,4 +277,22 @@ public static class PlayerRig
     }
 
     static AudioClip Clip(string name) { return AudioClip.Create(name, 22050, 1, 44100, false); }
+
+    /// <summary>
+    /// The level scenes' hull colliders, for tests that shoot the player: each hull holds a collider
+    /// with ChildShipPlayerHealth, which takes the enemy shots for PlayerHealth (a flat wing-wide
+    /// box, inside the ship's sphere fore and aft). Call after Build, inside EngineLoop.Build.
+    /// </summary>
+    public static void AddHullColliders(Parts p)
+    {
+        p.Health.CollisionGrind = Go("CollisionGrind", p.Ship.transform);
+        p.Health.CollisionGrind.AddComponent<ParticleSystem>();
+        foreach (var hull in p.Movement.PlayerShips)
+        {
+            hull.AddComponent<BoxCollider>().size = new Vector3(12f, 1f, 4f);
+            var child = hull.AddComponent<ChildShipPlayerHealth>();
+            child.ParentPlayerHealthScript = p.Health;
+            child.PlayerControl = p.Movement;
+        }
+    }
 }

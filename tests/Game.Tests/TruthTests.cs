@@ -13,7 +13,7 @@ public class TruthTests : GameTest
     // The Truth scene: the player's rig and enemies, the level's shell, a power core, the hammer ship
     // 2000 to the right flying its two waypoints (1000 ahead, then 1000 further right), a tractor
     // pylon on its way and the tractor beam.
-    void Level()
+    void Level(System.Action more = null)
     {
         Scenes.Register();
         EngineLoop.RegisterScene("Level15", () =>
@@ -47,6 +47,7 @@ public class TruthTests : GameTest
             level.TractorPylons[0].transform.position = new Vector3(2000, 0, 1200);
             level.TractorBeam = new GameObject("TractorBeam").AddComponent<LineRenderer>();
             level.TractorBeam.gameObject.SetActive(false);
+            more?.Invoke();
         });
         SceneManager.LoadScene(15);
         Frames(2);
@@ -104,6 +105,109 @@ public class TruthTests : GameTest
         Level();
         level.AttackPowerCore(core.gameObject, core, 8);
         Assert.Equal(6, level.CurrentSpawnedEnemies.Count);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    HammerShipMissileFireTrigger fire;
+
+    // The hammer ship's torpedo bay: a launcher at its centre, target points 600 ahead and 3000
+    // behind, four satellites above, its trigger body, and the pool's torpedoes.
+    void TorpedoLevel()
+    {
+        Level(() =>
+        {
+            p.Pool.EnemyTorpedoPrefab = p.Pool.PlayerMissilePrefab;
+            p.Pool.NumEnemyTorpedosToPool = 40;
+            var ship = hammer.gameObject;
+            var body = ship.AddComponent<SphereCollider>();
+            (body.radius, body.isTrigger) = (20f, true);
+            fire = ship.AddComponent<HammerShipMissileFireTrigger>();
+            fire.MissileFirePos = new[] { new GameObject("Launcher").transform };
+            fire.MissileFirePos[0].SetParent(ship.transform, false);
+            fire.SatFirePos = fire.MissileFirePos[0];
+            foreach (var at in new[] { new Vector3(2000, 0, 600), new Vector3(2000, 0, -3000) })
+                fire.TargetPoints.Add(new GameObject("TargetPoint") { transform = { position = at } }.transform);
+            for (int i = 0; i < 4; i++)
+                fire.SatallitePos.Add(new GameObject("Sat" + i) { transform = { position = new Vector3(500 * i, 3000, 0) } }.transform);
+            hammer.EscapeVector = new GameObject("EscapeVector") { transform = { position = new Vector3(2000, 0, -20000) } }.transform;
+        });
+    }
+
+    GameObject FireZone(float radius)
+    {
+        var zone = new GameObject("MissileFireZone") { tag = "HammerShipMissileFireTrigger" };
+        zone.transform.position = hammer.transform.position;
+        var c = zone.AddComponent<SphereCollider>();
+        (c.radius, c.isTrigger) = (radius, true);
+        return zone;
+    }
+
+    System.Collections.Generic.List<MissileController> Torpedoes()
+    {
+        return p.Pool.EnemyTorpedos.Where(t => t.activeSelf).Select(t => t.GetComponent<MissileController>()).ToList();
+    }
+
+    [Fact]
+    public void HammerShipInAFireZone_FiresAtTheNearestTargetPointEvery035s_StopsOnLeavingAfter2s_AndWhenTractored()
+    {
+        TorpedoLevel();
+        var zone = FireZone(300f);
+        Frames(1);
+        Assert.True(fire.FireMissiles && hammer.InRange);
+        Assert.Single(Torpedoes());
+        EngineLoop.Run(1f);
+        var shots = Torpedoes();
+        Assert.Equal(3, shots.Count);
+        Assert.All(shots, t =>
+        {
+            Assert.Same(fire.TargetPoints[0].gameObject, t.Target);
+            Assert.Equal((false, 45000f, 10000f), (t.FiredByPlayer, t.MissileSpeed, t.MissileRange));
+        });
+
+        float start = Time.time;
+        for (int i = 0; i < 500 && fire.FireMissiles; i++) Frames(1);
+        Assert.InRange(Time.time - start, 2f, 6f);
+        Assert.True(Vector3.Distance(hammer.transform.position, zone.transform.position) > 300f);
+        Assert.False(hammer.InRange);
+        int fired = Torpedoes().Count;
+        EngineLoop.Run(1f);
+        Assert.Equal(fired, Torpedoes().Count);
+
+        zone.transform.position = hammer.transform.position;
+        Frames(1);
+        Assert.True(fire.FireMissiles);
+        level.TractorPylons[0].transform.position = hammer.transform.position + hammer.transform.forward * 100f;
+        level.StartTractorHammerShip();
+        Frames(2);
+        Assert.True(hammer.Tractored);
+        Assert.False(fire.FireMissiles || hammer.InRange || fire.IsInvoking("FireAllMissiles"));
+        fired = Torpedoes().Count;
+        zone.SetActive(false);
+        Frames(1);
+        zone.SetActive(true);
+        EngineLoop.Run(1f);
+        Assert.False(fire.FireMissiles);
+        Assert.Equal(fired, Torpedoes().Count);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void HammerShipSatelliteVolley_EightHeavyTorpedoesTwiceRoundTheSatellites_ThenStops_AndAnEscapingShipFiresNoVolleys()
+    {
+        TorpedoLevel();
+        fire.StartFireOnSatPos();
+        EngineLoop.Run(4f);
+        var shots = p.Pool.EnemyTorpedos.Take(9).Select(t => t.GetComponent<MissileController>()).ToList();
+        Assert.Equal(8, Torpedoes().Count);
+        Assert.Equal(new[] { 0, 1, 2, 3, 0, 1, 2, 3 }, shots.Take(8).Select(t => fire.SatallitePos.FindIndex(s => s.gameObject == t.Target)));
+        Assert.All(shots.Take(8), t => Assert.Equal((5000f, 90000f, 20000f), (t.MissileDamage, t.MissileSpeed, t.MissileRange)));
+        Assert.False(fire.IsInvoking("FireAtSatToReveal"));
+
+        hammer.HammerShipEscape();
+        FireZone(300f);
+        EngineLoop.Run(1f);
+        Assert.True(fire.IsInvoking("FireAllMissiles"));
+        Assert.Equal(8, Torpedoes().Count);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

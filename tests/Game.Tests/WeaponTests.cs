@@ -127,4 +127,43 @@ public class WeaponTests : GameTest
         Assert.Equal(target, TargetLeadIndicator.FirstOrderIntercept(Vector3.zero, Vector3.zero, 1000f, target, Vector3.zero));
         Assert.Equal(0f, TargetLeadIndicator.FirstOrderInterceptTime(10f, target, new Vector3(0f, 0f, 50f)));
     }
+
+    [Fact]
+    public void J16_IonLaser_BurnsTheEnemyItsHitEffectTouches_ThroughAChildPart_AndStopsWhenReleased()
+    {
+        EnemyHealthController enemy = null;
+        EngineLoop.Build(() =>
+        {
+            p = PlayerRig.Build();
+            new GameObject("LevelController") { tag = "LevelController" }.AddComponent<LevelCounters>();
+            // The ion laser's hit effect holds the trigger that hands the beam's damage on.
+            var hit = p.Weapons.IonLaserHitEffect;
+            hit.AddComponent<SphereCollider>().isTrigger = true;
+            hit.AddComponent<SendLaserDamage>();
+            var ship = new GameObject("Cruiser") { tag = "Enemy", layer = 13 };
+            ship.transform.position = new Vector3(0f, 5f, 400f);
+            enemy = ship.AddComponent<EnemyHealthController>();
+            enemy.DamageParticleEffects = new ParticleSystem[0];
+            var part = new GameObject("Hull") { layer = 13 };
+            part.transform.SetParent(ship.transform, false);
+            part.AddComponent<SphereCollider>().radius = 10f;
+        });
+        p.Data.EnergyWeaponType = GameData.EnergyWeapon.IonLaser;
+        p.Data.EnergyWeaponDamage = 5f;
+        Frames(1);
+        p.Input.Hold("FirePrimary", true);
+        Frames(51);
+        var laser = p.Weapons.IonLaserHitEffect.GetComponent<SendLaserDamage>();
+        Assert.Same(enemy, laser.EnemyHealthControl);
+        // 5 x 20 a second, for the frames the hit effect stayed on the hull.
+        Assert.InRange(enemy.MaxShieldHealth - enemy.ShieldHealth, 90f, 100f);
+
+        p.Input.Hold("FirePrimary", false);
+        Frames(2);
+        float shield = enemy.ShieldHealth;
+        Frames(20);
+        Assert.False(p.Weapons.IonLaserHitEffect.activeSelf);
+        Assert.Equal(shield, enemy.ShieldHealth);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
