@@ -44,7 +44,9 @@ namespace UnityEngine
                 }
             Dictionary<(Collider, Collider), bool> ended = touching;
             touching = now;
-            foreach (var p in ended) Send(p.Key.Item1, p.Key.Item2, p.Value, "Exit");
+            // As in Unity, deactivating or destroying a collider while it touches registers no exit.
+            foreach (var p in ended)
+                if (cols.Contains(p.Key.Item1) && cols.Contains(p.Key.Item2)) Send(p.Key.Item1, p.Key.Item2, p.Value, "Exit");
         }
 
         static List<Collider> Live()
