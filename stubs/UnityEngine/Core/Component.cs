@@ -20,7 +20,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
-        public bool TryGetComponent<T>(out T component) { return gameObjectField.TryGetComponent(out component); }
         public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(); }
@@ -32,7 +31,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { gameObjectField.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { gameObjectField.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectField.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectField.BroadcastMessage(methodName, value, options); }
 
         // Engine hooks for built-in components (see the loop).
         internal virtual void EngineAwake() { }
@@ -57,9 +55,6 @@ namespace UnityEngine
         internal bool started;
         internal List<Coroutine> coroutines = new List<Coroutine>();
         internal List<InvokeEntry> invokes = new List<InvokeEntry>();
-        public bool useGUILayout = true;
-
-        public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

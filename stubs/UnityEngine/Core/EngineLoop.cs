@@ -79,7 +79,6 @@ namespace UnityEngine
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.timeSinceLevelLoad += Time.deltaTime;
 
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.enabledState && !mb.started && !mb.destroyed) { mb.started = true; CallMessage(mb, "Start", null); }
@@ -88,22 +87,20 @@ namespace UnityEngine
             while (fixedAccumulator >= dt - 1e-6f)
             {
                 fixedAccumulator -= dt;
-                Time.fixedTime += dt;
                 float frameDelta = Time.deltaTime;
                 Time.deltaTime = dt;
                 EachStarted("FixedUpdate");
                 Physics.Simulate(dt);
-                RunCoroutines(typeof(WaitForFixedUpdate));
                 Time.deltaTime = frameDelta;
             }
 
             EachStarted("Update");
             RunInvokes();
-            RunCoroutines(null);
+            RunCoroutines(false);
             EachStarted("LateUpdate");
             foreach (Component c in components.ToArray())
                 if (c.enabledState && !c.destroyed && !(c is MonoBehaviour)) Guard(c.EngineUpdate);
-            RunCoroutines(typeof(WaitForEndOfFrame));
+            RunCoroutines(true);
 
             foreach (var entry in destroyQueue.ToList())
                 if (entry.Value <= Time.time) { destroyQueue.Remove(entry); DestroyNow(entry.Key); }
@@ -111,7 +108,7 @@ namespace UnityEngine
             if (pendingAsync != null)
             {
                 pendingAsync.progressField = 0.9f;
-                if (pendingAsync.allowSceneActivation) { var op = pendingAsync; pendingAsync = null; SwitchScene(op.sceneIndex); op.progressField = 1f; op.isDoneField = true; }
+                if (pendingAsync.allowSceneActivation) { var op = pendingAsync; pendingAsync = null; SwitchScene(op.sceneIndex); op.progressField = 1f; }
             }
             if (pendingScene >= 0) { int index = pendingScene; pendingScene = -1; SwitchScene(index); }
         }
@@ -281,19 +278,15 @@ namespace UnityEngine
             if (co.done) { coroutines.Remove(co); co.owner.coroutines.Remove(co); }
         }
 
-        static void RunCoroutines(Type phase)
+        static void RunCoroutines(bool endOfFrame)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.done || co.owner.destroyed) { coroutines.Remove(co); continue; }
                 object w = co.wait;
-                Type kind = w is WaitForFixedUpdate || w is WaitForEndOfFrame ? w.GetType() : null;
-                if (kind != phase) continue;
-                bool ready = phase != null || Time.frameCount >= co.resumeFrame;
+                if ((w is WaitForEndOfFrame) != endOfFrame) continue;
+                bool ready = endOfFrame || Time.frameCount >= co.resumeFrame;
                 if (w is WaitForSeconds) ready &= Time.time >= co.resumeTime;
-                else if (w is CustomYieldInstruction custom) ready &= !custom.keepWaiting;
-                else if (w is Coroutine other) ready &= other.done;
-                else if (w is AsyncOperation op) ready &= op.isDone;
                 if (ready) Advance(co);
             }
         }
@@ -305,7 +298,6 @@ namespace UnityEngine
                 if (go.transform.parent == null && !go.dontDestroyOnLoad && !go.isPrefab) DestroyNow(go);
             string sceneName = index >= 0 && index < buildList.Count ? buildList[index] : "";
             SceneManager.activeScene = new Scene(index, sceneName);
-            Time.timeSinceLevelLoad = 0f;
             if (sceneContent.TryGetValue(sceneName, out Action build)) Build(build);
             SceneManager.RaiseSceneLoaded();
         }

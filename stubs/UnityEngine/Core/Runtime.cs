@@ -15,16 +15,13 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedTime { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void ResetStandIn()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = timeSinceLevelLoad = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }
@@ -33,7 +30,6 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "data");
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
 
         public static void Quit()
         {
@@ -63,19 +59,16 @@ namespace UnityEngine
 
         static void Set(string key, JsonNode value)
         {
-            if (value == null) Store.Remove(key); else Store[key] = JsonNode.Parse(value.ToJsonString());
+            Store[key] = JsonNode.Parse(value.ToJsonString());
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(loadedFrom, store.ToJsonString());
         }
 
         public static bool HasKey(string key) { return Store.ContainsKey(key); }
-        public static void DeleteKey(string key) { Set(key, null); }
         public static void SetInt(string key, int value) { Set(key, JsonValue.Create(value)); }
         public static void SetFloat(string key, float value) { Set(key, JsonValue.Create(value)); }
-        public static void SetString(string key, string value) { Set(key, JsonValue.Create(value)); }
         public static int GetInt(string key, int defaultValue = 0) { return HasKey(key) ? (int)Store[key].GetValue<double>() : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return HasKey(key) ? (float)Store[key].GetValue<double>() : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return HasKey(key) ? Store[key].GetValue<string>() : defaultValue; }
         public static void Save() { }
         internal static void ResetStandIn() { store = null; }
     }
@@ -113,13 +106,14 @@ namespace UnityEngine
             return json.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
         }
 
-        public static T FromJson<T>(string json) { var obj = Activator.CreateInstance<T>(); FromJsonOverwrite(json, obj); return obj; }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        public static T FromJson<T>(string json)
         {
+            var obj = Activator.CreateInstance<T>();
             JsonObject node = JsonNode.Parse(json).AsObject();
-            foreach (FieldInfo f in Fields(objectToOverwrite.GetType()))
+            foreach (FieldInfo f in Fields(typeof(T)))
                 if (node.TryGetPropertyValue(f.Name, out JsonNode value))
-                    f.SetValue(objectToOverwrite, value == null ? null : value.Deserialize(f.FieldType, options));
+                    f.SetValue(obj, value == null ? null : value.Deserialize(f.FieldType, options));
+            return obj;
         }
     }
 
@@ -169,8 +163,6 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
         static int level;
         public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-        public static int GetQualityLevel() { return level; }
     }
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32, F = 102, P = 112, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12 }
@@ -178,16 +170,14 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> keyDownFrame = new Dictionary<KeyCode, int>();
-        static readonly Dictionary<int, int> mouseDownFrame = new Dictionary<int, int>();
 
         /// <summary>Stand-in: presses a key for the next frame, as a keyboard would.</summary>
         public static void PressKey(KeyCode key) { keyDownFrame[key] = Time.frameCount + 1; }
-        /// <summary>Stand-in: presses a mouse button for the next frame.</summary>
-        public static void PressMouseButton(int button) { mouseDownFrame[button] = Time.frameCount + 1; }
 
         public static bool GetKeyDown(KeyCode key) { return keyDownFrame.TryGetValue(key, out int f) && f == Time.frameCount; }
-        public static bool GetMouseButtonDown(int button) { return mouseDownFrame.TryGetValue(button, out int f) && f == Time.frameCount; }
-        internal static void ResetStandIn() { keyDownFrame.Clear(); mouseDownFrame.Clear(); }
+        // No mouse is attached to the stand-in.
+        public static bool GetMouseButtonDown(int button) { return false; }
+        internal static void ResetStandIn() { keyDownFrame.Clear(); }
     }
 
     public static class ScreenCapture
@@ -202,17 +192,6 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-        public static int NameToLayer(string layerName)
-        {
-            string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-            return Array.IndexOf(builtIn, layerName);
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     // Inspector attributes: kept for the scripts, they do nothing here.

@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
         public Scene(int buildIndex, string name) { this.buildIndex = buildIndex; this.name = name; }
         public int buildIndex { get; }
         public string name { get; }
-        public bool isLoaded { get { return buildIndex >= 0; } }
-        public bool IsValid() { return buildIndex >= 0; }
     }
 
     public static class SceneManager
@@ -20,7 +18,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return activeScene; }
-        public static int sceneCountInBuildSettings { get { return EngineLoop.buildList.Count; } }
 
         public static void LoadScene(int sceneBuildIndex) { EngineLoop.pendingScene = sceneBuildIndex; }
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName)); }

@@ -39,7 +39,6 @@ namespace UnityEngine
         public void Play() { state = 1; pos = 0; start = Now; }
         public void Stop() { state = 0; pos = 0; oneShotEnd = float.NegativeInfinity; }
         public void Pause() { if (state == 1) { pos = Raw; state = 2; } }
-        public void UnPause() { if (state == 2) { state = 1; start = Now; } }
         public void PlayOneShot(AudioClip c, float volumeScale = 1)
         {
             if (c != null) oneShotEnd = Mathf.Max(oneShotEnd, Now + c.length / p);

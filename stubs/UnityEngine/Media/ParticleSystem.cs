@@ -45,7 +45,6 @@ namespace UnityEngine
 
         float EmitEnd => looping ? emitEnd : Mathf.Min(emitEnd, dur);
         public bool isPlaying => state == 1;
-        public bool isPaused => state == 2;
         public bool isStopped => state == 0;
         public bool isEmitting => state == 1 && t < EmitEnd;
         public float time => looping ? t % dur : Mathf.Min(t, dur);
@@ -63,12 +62,6 @@ namespace UnityEngine
                 if (p.state != 0) p.emitEnd = Mathf.Min(p.emitEnd, p.t);
                 p.state = 0;
             }
-        }
-        public bool IsAlive()
-        {
-            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
-                if (p.isEmitting || p.particleCount > 0) return true;
-            return false;
         }
 
         void Begin()

@@ -8,7 +8,6 @@ namespace UnityEngine
         float m_Alpha = 1;
         public float alpha { get { return m_Alpha; } set { m_Alpha = value < 0 ? 0 : value > 1 ? 1 : value; } }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public sealed class Sprite : Object { }
