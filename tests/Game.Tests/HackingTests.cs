@@ -4,12 +4,12 @@ using Xunit;
 
 public class HackingTests : GameTest
 {
-    [Fact]
-    public void J20_FacingInRange_FillsInFourSeconds_RunsTheBlockOnce_LeavingResets()
+    PlayerRig.Parts p;
+    HackableObjectController hack;
+
+    // The player and a hackable terminal 60 ahead, its range 80, with its sliders and sound.
+    void Terminal(System.Action more = null)
     {
-        PlayerRig.Parts p = null;
-        HackableObjectController hack = null;
-        GameObject relay = null;
         EngineLoop.Build(() =>
         {
             p = PlayerRig.Build();
@@ -18,10 +18,20 @@ public class HackingTests : GameTest
             var range = hack.gameObject.AddComponent<SphereCollider>();
             range.isTrigger = true;
             range.radius = 80f;
-            hack.FungusBlockToExecute = "TerminalHacked";
             hack.HackSlider = new GameObject("HackSlider").AddComponent<Slider>();
             hack.CockPitHackSlider = new GameObject("CockPitHackSlider").AddComponent<Slider>();
             hack.HackingAudioSource = hack.gameObject.AddComponent<AudioSource>();
+            more?.Invoke();
+        });
+    }
+
+    [Fact]
+    public void J20_FacingInRange_FillsInFourSeconds_RunsTheBlockOnce_LeavingResets()
+    {
+        GameObject relay = null;
+        Terminal(() =>
+        {
+            hack.FungusBlockToExecute = "TerminalHacked";
             hack.ActivateAfterHack = true;
             relay = new GameObject("Relay");
             relay.SetActive(false);
@@ -50,20 +60,7 @@ public class HackingTests : GameTest
     [Fact]
     public void J20_TurningAwayOrDying_DropsTheProgress()
     {
-        PlayerRig.Parts p = null;
-        HackableObjectController hack = null;
-        EngineLoop.Build(() =>
-        {
-            p = PlayerRig.Build();
-            hack = new GameObject("Terminal").AddComponent<HackableObjectController>();
-            hack.transform.position = new Vector3(0f, 0f, 60f);
-            var range = hack.gameObject.AddComponent<SphereCollider>();
-            range.isTrigger = true;
-            range.radius = 80f;
-            hack.HackSlider = new GameObject("HackSlider").AddComponent<Slider>();
-            hack.CockPitHackSlider = new GameObject("CockPitHackSlider").AddComponent<Slider>();
-            hack.HackingAudioSource = hack.gameObject.AddComponent<AudioSource>();
-        });
+        Terminal();
         EngineLoop.Run(1f);
         p.Ship.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         Frames(2);
