@@ -115,13 +115,7 @@ public class ClosureTests : GameTest
         Random.InitState(5);
         Level(() =>
         {
-            var bomb = Go("ProximityBomb", null, "Enemy");
-            bomb.SetActive(false);
-            bomb.AddComponent<Rigidbody>().useGravity = false;
-            bomb.AddComponent<SphereCollider>().radius = 2f;
-            bomb.AddComponent<EnemyHealthController>().EnemyType = EnemyHealthController.EnemyClass.Mine;
-            bomb.AddComponent<CloakBombController>().Damage = 10f;
-            p.Pool.ProximityBombPrefab = EngineLoop.MarkAsPrefab(bomb);
+            p.Pool.ProximityBombPrefab = EnemyRig.ProximityBomb();
             foreach (float x in new[] { 3000f, -3000f })
             {
                 var spawner = Go("Spawner").AddComponent<ClosureEnemySpawner>();

@@ -115,6 +115,18 @@ public static class EnemyRig
         return go;
     }
 
+    /// <summary>The pool's proximity bomb: a mine that chases its target and deals 10 on contact.</summary>
+    public static GameObject ProximityBomb()
+    {
+        var bomb = Go("ProximityBomb", "Enemy");
+        bomb.SetActive(false);
+        bomb.AddComponent<Rigidbody>().useGravity = false;
+        bomb.AddComponent<SphereCollider>().radius = 2f;
+        bomb.AddComponent<EnemyHealthController>().EnemyType = EnemyHealthController.EnemyClass.Mine;
+        bomb.AddComponent<CloakBombController>().Damage = 10f;
+        return EngineLoop.MarkAsPrefab(bomb);
+    }
+
     public static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
 
     static T Ui<T>(string name, string tag, Transform parent) where T : Component

@@ -30,13 +30,7 @@ public class ResistanceTests : GameTest
                 typeof(ResistanceLevelController).GetField(f).SetValue(level, beam);
             }
             level.BaseTurrets = new[] { turret = Turret(new Vector3(0, 0, 500)) };
-            var bomb = new GameObject("ProximityBomb") { tag = "Enemy" };
-            bomb.SetActive(false);
-            bomb.AddComponent<Rigidbody>().useGravity = false;
-            bomb.AddComponent<SphereCollider>().radius = 2f;
-            bomb.AddComponent<EnemyHealthController>().EnemyType = EnemyHealthController.EnemyClass.Mine;
-            bomb.AddComponent<CloakBombController>().Damage = 10f;
-            p.Pool.ProximityBombPrefab = EngineLoop.MarkAsPrefab(bomb);
+            p.Pool.ProximityBombPrefab = EnemyRig.ProximityBomb();
         });
         SceneManager.LoadScene(9);
         Frames(2);
