@@ -118,6 +118,7 @@ public class ClosureController : MonoBehaviour
     {
         // warp player in
         PlayerControl.MissionStartPos = PlayerWarpInStartPos;
+        PlayerControl.WarpToPos = PlayerWarpInStartPos.position;
         PlayerControl.Warping = true;
 
         if (!Fader.gameObject.activeInHierarchy)

@@ -278,14 +278,15 @@ public class ColonyRaidController : MonoBehaviour
             }
         }
 
-        // Mission one ends when every spawned wave enemy is inactive. The Complete flag is never
-        // set here, so clearing PatrolMissionStart is what stops a repeat.
+        // Mission one ends when every spawned wave enemy is inactive; its Complete flag stops a
+        // later wave from starting it again.
         if (PatrolMissionStart == true && EnemiesActiveCheck() == false && PatrolMissionComplete == false)
         {
             ThisLevelFlowChart.ExecuteBlock("RaedenPresenceFound");
             // Clears the list so the next objective's check counts only enemies spawned after this
             // point.
             CurrentSpawnedEnemies.Clear();
+            PatrolMissionComplete = true;
             PatrolMissionStart = false;
         }
 

@@ -150,6 +150,7 @@ public class ResistanceLevelController : MonoBehaviour {
 
         // Position warping in ship
         PlayerControl.MissionStartPos = PlayerWarpInStartPos;
+        PlayerControl.WarpToPos = PlayerWarpInStartPos.position;
         PlayerControl.Warping = true;
         
 

@@ -187,6 +187,7 @@ public class SerpentDustController : MonoBehaviour {
 		PlayerFuelControl = Player.GetComponent<PlayerWarpFuel>();
 		//Set The Player Ship Start Pos
 		PlayerControl.MissionStartPos = PlayerWarpInStartPos;
+		PlayerControl.WarpToPos = PlayerWarpInStartPos.position;
 		// Marks the ship as warping in so it starts at the mission start position instead of under
 		// player control.
 		PlayerControl.Warping = true;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The music prefab as the main menu instantiates it (host/Scenes.cs).</summary>
+/// <summary>The music prefab as the main menu instantiates it (host/Scenes.cs), on a start after the first: music enabled.</summary>
 public class AudioTests : GameTest
 {
     readonly AudioManager audio;
@@ -10,6 +10,7 @@ public class AudioTests : GameTest
     public AudioTests()
     {
         Scenes.Register();
+        PlayerPrefs.SetInt("MusicEnabled", 1);
         SceneManager.LoadScene(Scenes.MainMenu);
         Frames(2);
         audio = AudioManager.AudioControl;
@@ -23,6 +24,9 @@ public class AudioTests : GameTest
         Assert.Same(audio.BGMusic[4], audio.BGMusicAudioSource.clip);
         Assert.True(audio.BGMusicAudioSource.isPlaying);
         Assert.Equal(1f, audio.BGMusicAudioSource.volume);
+        Assert.True(audio.BGMusicAudioSource.loop);
+        EngineLoop.Run(audio.BGMusic[4].length);
+        Assert.True(audio.BGMusicAudioSource.isPlaying);
 
         audio.LevelFinishing();
         EngineLoop.Run(2f);

@@ -57,6 +57,16 @@ public class ClosureTests : GameTest
     }
 
     [Fact]
+    public void J43_TheShipStartsBeforeTheLevel_AndStillWarpsToTheStartPoint()
+    {
+        // The ship is built before the level controller, so its Start runs first.
+        Level(() => level.PlayerWarpInStartPos.position = new Vector3(0, 0, 400));
+        EngineLoop.Run(8f);
+        Assert.False(p.Movement.Warping);
+        Assert.InRange(Vector3.Distance(p.Ship.transform.position, new Vector3(0, 0, 400)), 0f, 10f);
+    }
+
+    [Fact]
     public void J43_CarrierCountdownReachesZero_WeaponFiresOnce_HitsTerra_AndSuccessLoadsScene21()
     {
         Level();

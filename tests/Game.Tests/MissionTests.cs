@@ -289,7 +289,7 @@ public class MissionTests : GameTest
     // ---- Colony Raid (J30)
 
     [Fact]
-    public void J30_ColonyRaid_TriggerSendsAWaveAhead_ThenEachObjectiveBlockRunsOnceInTurn_AndTheTriggerReArmsIn60s()
+    public void J30_ColonyRaid_TriggerSendsAWaveAhead_ThenEachObjectiveBlockRunsOnce_EvenAfterTheReArmedTriggersWave()
     {
         EnemyWaveTriggerControllerColonyRaid trigger = null;
         var level = Level<ColonyRaidController>(5, c =>
@@ -339,6 +339,8 @@ public class MissionTests : GameTest
         p.Ship.transform.position = new Vector3(0, 0, 200);
         Frames(2);
         Assert.Equal(2, ActiveScouts().Count);
+        KillScouts();
+        Assert.Equal(new[] { "RaedenPresenceFound", "RaedenPatrolsEliminated", "GeneratorsDestroyed" }, p.Flowchart.ExecutedBlocks);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -36,7 +36,8 @@ namespace UnityEngine
         }
         public bool isPlaying => Now < oneShotEnd || state == 1 && clip != null && (loop || Raw < clip.length);
 
-        public void Play() { state = 1; pos = 0; start = Now; }
+        // As in Unity, Play on a source with no clip plays nothing.
+        public void Play() { state = clip != null ? 1 : 0; pos = 0; start = Now; }
         public void Stop() { state = 0; pos = 0; oneShotEnd = float.NegativeInfinity; }
         public void Pause() { if (state == 1) { pos = Raw; state = 2; } }
         public void PlayOneShot(AudioClip c, float volumeScale = 1)
