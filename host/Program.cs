@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Rewired;
@@ -43,8 +44,8 @@ public static class Program
                     ReInput.players.GetPlayer(0).Press(arg);
                     EngineLoop.Step();
                     break;
-                case "wait":
-                    EngineLoop.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+                case "wait" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+                    EngineLoop.Run(seconds);
                     break;
                 case "quit":
                     Application.Quit();

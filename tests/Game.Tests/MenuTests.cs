@@ -149,7 +149,7 @@ public class MenuTests : GameTest
         Assert.Equal("READY...", loading.StatusText.text);
         Assert.Equal("100%", loading.LoadingBarValueText.text);
 
-        Rewired.ReInput.players.GetPlayer(0).Press("UISubmit");
+        Input.PressMouseButton(0);
         Frames(2);
         Assert.Equal("ENTERING SYSTEM", loading.StatusText.text);
         EngineLoop.Run(5f);

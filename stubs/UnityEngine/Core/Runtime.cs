@@ -83,9 +83,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 
     public static class JsonUtility
@@ -170,14 +167,17 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> keyDownFrame = new Dictionary<KeyCode, int>();
+        static readonly Dictionary<int, int> mouseDownFrame = new Dictionary<int, int>();
 
         /// <summary>Stand-in: presses a key for the next frame, as a keyboard would.</summary>
         public static void PressKey(KeyCode key) { keyDownFrame[key] = Time.frameCount + 1; }
 
+        /// <summary>Stand-in: clicks a mouse button (0 left) for the next frame.</summary>
+        public static void PressMouseButton(int button) { mouseDownFrame[button] = Time.frameCount + 1; }
+
         public static bool GetKeyDown(KeyCode key) { return keyDownFrame.TryGetValue(key, out int f) && f == Time.frameCount; }
-        // No mouse is attached to the stand-in.
-        public static bool GetMouseButtonDown(int button) { return false; }
-        internal static void ResetStandIn() { keyDownFrame.Clear(); }
+        public static bool GetMouseButtonDown(int button) { return mouseDownFrame.TryGetValue(button, out int f) && f == Time.frameCount; }
+        internal static void ResetStandIn() { keyDownFrame.Clear(); mouseDownFrame.Clear(); }
     }
 
     public static class ScreenCapture

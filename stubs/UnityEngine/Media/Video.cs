@@ -1,4 +1,4 @@
-// Stand-in for Unity's VideoPlayer and VideoClip (UnityEngine.Video): nothing is decoded; a clip plays for its length in game time, then loopPointReached is raised.
+// Stand-in for Unity's VideoPlayer and VideoClip (UnityEngine.Video): nothing is decoded; a clip plays for its length in game time.
 namespace UnityEngine.Video
 {
     public class VideoClip : Object
@@ -8,9 +8,6 @@ namespace UnityEngine.Video
 
     public class VideoPlayer : Behaviour
     {
-        public delegate void EventHandler(VideoPlayer source);
-        public event EventHandler loopPointReached;
-
         public VideoClip clip { get; set; }
         public bool isLooping { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -27,7 +24,6 @@ namespace UnityEngine.Video
             time += Time.deltaTime;
             if (time < clip.length) return;
             if (isLooping) time -= clip.length; else Stop();
-            loopPointReached?.Invoke(this);
         }
 
         internal override void EngineEnable() { if (playOnAwake) Play(); }
