@@ -55,21 +55,28 @@ public class FuelBayController : MonoBehaviour
     {
         if (other.gameObject.tag == "Player") //If the player collides with the object
         {
-            // Each assignment overwrites the one before, so every frame ends with
-            // RefueledNotification shown and Refueling false.
-            Refueling = true;
-            BaseBayText.text = RefuelingNotification;
-            // PingPong on Time.time times 5 makes the text blink between its own colour and clear
-            // five times a second.
-            BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
-
-            BaseBayText.text = InsufficientOreNotification;
-            BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
-            Refueling = false;
-
-            BaseBayText.text = RefueledNotification;
-            BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
-            Refueling = false;
+            // A part-empty tank is refilled while there is ore in the inventory; without ore, or
+            // with a full tank, the bay only says why not.
+            if (PlayerFuelControl.FuelValue < PlayerFuelControl.MaxFuelValue && InventoryControl.OreAmount > 0)
+            {
+                Refueling = true;
+                BaseBayText.text = RefuelingNotification;
+                // PingPong on Time.time times 5 makes the text blink between its own colour and clear
+                // five times a second.
+                BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
+            }
+            else if (PlayerFuelControl.FuelValue < PlayerFuelControl.MaxFuelValue)
+            {
+                BaseBayText.text = InsufficientOreNotification;
+                BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
+                Refueling = false;
+            }
+            else
+            {
+                BaseBayText.text = RefueledNotification;
+                BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
+                Refueling = false;
+            }
 
 
         }

@@ -53,20 +53,26 @@ public class HullRepairBayController : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            // Each assignment overwrites the one before, so every frame ends with
-            // HullRepairedNotification shown and RepairingHull false.
-            RepairingHull = true;
-            BaseBayText.text = RepairHullNotification;
-            BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
-
-
-            BaseBayText.text = InsufficientOreNotification;
-            BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
-            RepairingHull = false;
-
-            BaseBayText.text = HullRepairedNotification;
-            BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
-            RepairingHull = false;
+            // A damaged hull is repaired while there is ore in the inventory; without ore, or at
+            // full hull, the bay only says why not.
+            if (PlayerHealthControl.HullHealthValue < PlayerHealthControl.PlayerHullHealthMax && InventoryControl.OreAmount > 0)
+            {
+                RepairingHull = true;
+                BaseBayText.text = RepairHullNotification;
+                BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
+            }
+            else if (PlayerHealthControl.HullHealthValue < PlayerHealthControl.PlayerHullHealthMax)
+            {
+                BaseBayText.text = InsufficientOreNotification;
+                BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
+                RepairingHull = false;
+            }
+            else
+            {
+                BaseBayText.text = HullRepairedNotification;
+                BaseBayText.color = Color.Lerp(BaseBayTextColor, Color.clear, Mathf.PingPong(Time.time * 5, 1));
+                RepairingHull = false;
+            }
 
 
         }

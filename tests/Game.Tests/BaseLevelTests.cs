@@ -156,26 +156,40 @@ public class BaseLevelTests : GameTest
     }
 
     [Fact]
-    public void J13_RepairAndFuelBays_BlinkTheirLastNoticeWhileThePlayerIsInside_AndClearItAllOnExit()
+    public void J13_RepairBayMendsADamagedHullWhileThereIsOre_TheFuelBayFillsTheTank_AndBothClearOnExit()
     {
         var (l, b) = Base(Vector3.zero);
         HullRepairBayController repair = null;
         FuelBayController fuel = null;
+        var health = l.P.Health;
+        float max = health.PlayerHullHealthMax;
+        (health.HullHealthValue, l.P.Inventory.OreAmount) = (max - 15, 0);
         EngineLoop.Build(() =>
         {
             repair = Bay<HullRepairBayController>("RepairBay", Vector3.zero);
             fuel = Bay<FuelBayController>("FuelBay", new Vector3(500, 0, 0));
         });
+        EngineLoop.Run(2f);
+        Assert.Equal(("InsufficientOreNotification", false, max - 15), (repair.BaseBayText.text, repair.RepairingHull, health.HullHealthValue));
+
+        l.P.Inventory.OreAmount = 3;
         var alphas = Enumerable.Range(0, 10).Select(i => { Frames(1); return repair.BaseBayText.color.a; }).ToList();
-        Assert.Equal("HullRepairedNotification", repair.BaseBayText.text);
+        Assert.Equal(("RepairHullNotification", true), (repair.BaseBayText.text, repair.RepairingHull));
         Assert.True(alphas.Min() < 0.3f && alphas.Max() > 0.7f);
         Assert.True(repair.HullBayMessageControl.ShowInfo);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(max - 5, health.HullHealthValue);
+        EngineLoop.Run(1.5f);
+        Assert.Equal(("HullRepairedNotification", false, max), (repair.BaseBayText.text, repair.RepairingHull, health.HullHealthValue));
         Assert.Equal("", fuel.BaseBayText.text);
 
+        l.P.Fuel.FuelValue = 0.4f;
         l.P.Ship.transform.position = new Vector3(500, 0, 0);
         Frames(2);
         Assert.Equal(("", Color.green, false, Color.clear), (repair.BaseBayText.text, repair.BaseBayText.color, repair.HullBayMessageControl.ShowInfo, repair.BaseBayTextBG.color));
-        Assert.Equal("RefueledNotification", fuel.BaseBayText.text);
+        Assert.Equal(("RefuelingNotification", true), (fuel.BaseBayText.text, fuel.Refueling));
+        EngineLoop.Run(1.6f);
+        Assert.Equal(("RefueledNotification", false, 1f), (fuel.BaseBayText.text, fuel.Refueling, l.P.Fuel.FuelValue));
 
         l.P.Ship.transform.position = new Vector3(-500, 0, 0);
         Frames(2);
