@@ -31,7 +31,14 @@ public class RaedenCommandShipMoveController : MonoBehaviour
         // IF we aren't rotating as a result of taking laser damage
         if (CommandShipMonitor.HitByLaser == false)
         {
-			    
+            transform.position = Vector3.MoveTowards(transform.position, Destination, StrafeSpeed * Time.fixedDeltaTime);
+
+            // MoveTowards lands exactly on its target, so once the ship stands on its destination
+            // the next one is picked, as Start picks the first.
+            if (transform.position == Destination)
+            {
+                Destination = MovePos[Random.Range(0, MovePos.Length)].position;
+            }
 		}
 
 		

@@ -693,29 +693,35 @@ public class EnemyTests : GameTest
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    [Fact]
-    public void J21_CommandShip_TakesTheLaserIn75000Chunks_AtMostEveryThreeSeconds_UntilItDies()
+    // The Raeden command ship between its two move positions, and a laser beam's hit box far off.
+    static (EnemyHealthController ship, RaedenCommandShipMoveController move, GameObject laser) CommandShip(float strafeSpeed)
     {
-        Level();
-        EnemyHealthController ship = null;
-        RaedenCommandShipMoveController move = null;
-        GameObject laser = null;
+        (EnemyHealthController ship, RaedenCommandShipMoveController move, GameObject laser) parts = default;
         EngineLoop.Build(() =>
         {
             var go = EnemyRig.Go("RaedenCommandShip", "Enemy");
             go.transform.position = new Vector3(0, 0, 2000);
             go.AddComponent<BoxCollider>().size = Vector3.one * 200f;
-            ship = Health(go, EnemyHealthController.EnemyClass.CapitalShip);
-            ship.MaxShieldHealth = 150000f;
-            ship.MaxHullHealth = 100000f;
+            parts.ship = Health(go, EnemyHealthController.EnemyClass.CapitalShip);
+            parts.ship.MaxShieldHealth = 150000f;
+            parts.ship.MaxHullHealth = 100000f;
             go.AddComponent<RaedenCommandShipMonitor>().HitByLaserBlock = "CommandShipHit";
-            move = go.AddComponent<RaedenCommandShipMoveController>();
-            move.MovePos = new[] { EnemyRig.Go("Left").transform, EnemyRig.Go("Right").transform };
-            move.MovePos[0].position = new Vector3(-500, 0, 2000);
-            move.MovePos[1].position = new Vector3(500, 0, 2000);
-            laser = Body("LaserBeam", new Vector3(0, 0, 5000), 10f, "LaserHit");
-            laser.GetComponent<Collider>().isTrigger = true;
+            parts.move = go.AddComponent<RaedenCommandShipMoveController>();
+            parts.move.StrafeSpeed = strafeSpeed;
+            parts.move.MovePos = new[] { EnemyRig.Go("Left").transform, EnemyRig.Go("Right").transform };
+            parts.move.MovePos[0].position = new Vector3(-500, 0, 2000);
+            parts.move.MovePos[1].position = new Vector3(500, 0, 2000);
+            parts.laser = Body("LaserBeam", new Vector3(0, 0, 5000), 10f, "LaserHit");
+            parts.laser.GetComponent<Collider>().isTrigger = true;
         });
+        return parts;
+    }
+
+    [Fact]
+    public void J21_CommandShip_TakesTheLaserIn75000Chunks_AtMostEveryThreeSeconds_UntilItDies()
+    {
+        Level();
+        var (ship, move, laser) = CommandShip(0f);
         Frames(2);
         Assert.Contains(move.Destination, move.MovePos.Select(t => t.position));
         var hits = new List<(float, float)>();
@@ -732,6 +738,32 @@ public class EnemyTests : GameTest
         Assert.Equal(4, p.Flowchart.ExecutedBlocks.Count(b => b == "CommandShipHit"));
         Assert.False(ship.gameObject.activeSelf);
         Assert.Equal(0, LevelCounters.FlyingBossCounter);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J21_CommandShip_StrafesFromMovePosToMovePos_AndHoldsStillWhileALaserHitLasts()
+    {
+        Level();
+        var (_, move, laser) = CommandShip(250f);
+        var ends = move.MovePos.Select(t => t.position).ToList();
+        var reached = new HashSet<Vector3>();
+        for (int i = 0; i < 600; i++)
+        {
+            Frames(1);
+            if (ends.Contains(move.transform.position)) reached.Add(move.transform.position);
+        }
+        Assert.Equal(2, reached.Count);
+
+        while (ends.Contains(move.transform.position)) Frames(1);
+        laser.transform.position = move.transform.position;
+        Frames(2);
+        laser.transform.position = new Vector3(0, 0, 5000);
+        var held = move.transform.position;
+        EngineLoop.Run(2.5f);
+        Assert.Equal(held, move.transform.position);
+        EngineLoop.Run(1f);
+        Assert.NotEqual(held, move.transform.position);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
