@@ -123,7 +123,7 @@ public class ActionController : MonoBehaviour
                 CreateAndSaveWayPoints(NumWayPointsToCreate);
             }
         }
-        if (AITarget != null)
+        if (AITarget != null && EnemyWeaponControl)
         {
             AITargetRb = AITarget.GetComponent<Rigidbody>();
             // The checks run in order and each clears the others, so if the target has several
@@ -377,7 +377,7 @@ public class ActionController : MonoBehaviour
 
         }       
                 
-        if (AITarget != null)
+        if (AITarget != null && EnemyWeaponControl)
         {
             AITargetRb = AITarget.GetComponent<Rigidbody>();
             if (AITarget.GetComponent<FriendlyFighterHealthController>())
@@ -534,9 +534,12 @@ public class ActionController : MonoBehaviour
                 {
                     // Clears the weapon's health references so it does not keep firing at the old,
                     // inactive target while a new one is searched for.
-                    EnemyWeaponControl.EscortTargetHealthControl = null;
-                    EnemyWeaponControl.FriendlyFighterHealthControl = null;
-                    EnemyWeaponControl.AITargetHealthControl = null;
+                    if (EnemyWeaponControl)
+                    {
+                        EnemyWeaponControl.EscortTargetHealthControl = null;
+                        EnemyWeaponControl.FriendlyFighterHealthControl = null;
+                        EnemyWeaponControl.AITargetHealthControl = null;
+                    }
                     //we will search for more enemies to specifically go after
                     FindSceneEnemies();
                 }
@@ -854,6 +857,11 @@ public class ActionController : MonoBehaviour
 
         //only slow down when close, because ship is moving to position
         DestinationDistance = Vector3.Distance(transform.position, Destination);
+
+        if (EnemyMoveControl == null)
+        {
+            return;
+        }
 
         if (DestinationDistance <= 20)
         {
