@@ -327,10 +327,10 @@ public class AddOffScreenIndicator : MonoBehaviour
         if (OnScreenIndicatorCanvas.GetComponent<CanvasScaler> ().uiScaleMode == CanvasScaler.ScaleMode.ScaleWithScreenSize)
         {
             referenceResolution = OnScreenIndicatorCanvas.GetComponent<CanvasScaler>().referenceResolution; //get the reference resolution of this canvas
-            Vector2 screenResolution = new Vector2(Screen.width, Screen.height); //get the screen resolution of this device
 
-            screenScaleX = screenResolution.x / referenceResolution.x; //determine the scale between the screen resolution and the canvas reference resolution in the x axis
-            screenScaleY = screenResolution.y / referenceResolution.y; //determine the scale between the screen resolution and the canvas reference resolution in the y axis
+            // The canvas applies one uniform scale to both axes, so both use the canvas scale factor.
+            screenScaleX = OnScreenIndicatorCanvas.GetComponent<Canvas>().scaleFactor;
+            screenScaleY = screenScaleX;
 
             screenScaled = true;
         }
@@ -544,6 +544,10 @@ public class AddOffScreenIndicator : MonoBehaviour
         if (ThisIndicatorImage != null)
         {
             IndicatorColor = BaseColor;
+            initialIndicatorColor = BaseColor;
+
+            IndicatorColorFaded = BaseColor;
+            IndicatorColorFaded.a = .8f;
 
             ThisIndicatorImage.color = IndicatorColor;
         }

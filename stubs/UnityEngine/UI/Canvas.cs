@@ -1,7 +1,11 @@
-// Stand-in for Unity's Canvas, CanvasGroup, Sprite (UnityEngine) and CanvasScaler (UnityEngine.UI): plain holders.
+// Stand-in for Unity's Canvas, CanvasGroup, Sprite (UnityEngine) and CanvasScaler (UnityEngine.UI): plain holders; Canvas gives the scale factor of its CanvasScaler.
 namespace UnityEngine
 {
-    public sealed class Canvas : Behaviour { }
+    public sealed class Canvas : Behaviour
+    {
+        // The scale a CanvasScaler on this object gives it; on screen size it matches the width, as the scaler does by default.
+        public float scaleFactor => GetComponent<UI.CanvasScaler>() is UI.CanvasScaler s && s.uiScaleMode == UI.CanvasScaler.ScaleMode.ScaleWithScreenSize ? Screen.width / s.referenceResolution.x : 1f;
+    }
 
     public sealed class CanvasGroup : Behaviour
     {
