@@ -50,8 +50,8 @@ public class ArrivalCutSceneCamera : MonoBehaviour {
             WarpInSFXTimer += Time.deltaTime;
 
             // The sound and the visual effect use separate timers, so the sound can be set to play
-            // before or after the effect appears.
-            if (WarpInSFXTimer >= WarpSFXWarpInPlayTime && !WarpSFXPlayed)
+            // after the effect appears; a sound due earlier waits until the effect object is active.
+            if (WarpInSFXTimer >= WarpSFXWarpInPlayTime && !WarpSFXPlayed && WarpEffectAS.isActiveAndEnabled)
             {
                 WarpEffectAS.PlayOneShot(WarpInSFX);
                 WarpSFXPlayed = true;

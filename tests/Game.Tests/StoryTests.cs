@@ -106,10 +106,11 @@ public class StoryTests : GameTest
         Assert.False(p.Camera.GetComponent<AudioListener>().enabled);
 
         Frames(50);
-        Assert.True(warp.GetComponent<AudioSource>().isPlaying);
+        Assert.False(warp.GetComponent<AudioSource>().isPlaying);
         Assert.False(warp.activeSelf);
-        Frames(50);
+        Frames(51);
         Assert.True(warp.activeSelf);
+        Assert.True(warp.GetComponent<AudioSource>().isPlaying);
         Assert.True(Vector3.Angle(arrival.transform.forward, Vector3.right) < 5f);
         Frames(100);
         Assert.False(arrival.gameObject.activeSelf);
