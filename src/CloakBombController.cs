@@ -67,7 +67,7 @@ public class CloakBombController : MonoBehaviour
 
     void ObstacleHitCheck()
     {
-        if (!EnemyHealthControl.isDead)
+        if (!EnemyHealthControl.isDead && Target != null)
         {
             AvoidanceDirection = Vector3.zero;
             RaycastHit hit; //wall avoidance
@@ -85,7 +85,7 @@ public class CloakBombController : MonoBehaviour
             RaycastPosition5.y += 4f;
             RaycastPosition1.z += 4f;
 
-            // Target.transform is read here, so a null Target throws. Hits on the target itself
+            // Target.transform is read here, so the check is skipped while Target is null. Hits on the target itself
             // are ignored so the bomb does not steer away from what it is meant to hit.
             if (Physics.Raycast(RaycastPosition2, -transform.right, out hit, 5f) && hit.transform != transform && hit.transform != Target.transform)
             {
