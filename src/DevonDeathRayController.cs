@@ -111,6 +111,7 @@ public class DevonDeathRayController : MonoBehaviour {
         DeathRayChargeTimer = 0;
         DeathRayInitiationTimer = 0;
         DeathRayTimer = 0;
+        DeathRayOn = false;
         DeathRayReady = false;
         ChargeDeathRay = false;
 
@@ -321,7 +322,7 @@ public class DevonDeathRayController : MonoBehaviour {
                                 PlayerHealthControl.PlayerDeath();
                             }
 
-                            else if (hit.transform.parent.CompareTag("Asteroid") && (hit.collider.transform.parent.GetComponent<FractureAsteroid>()))
+                            else if (hit.transform.parent != null && hit.transform.parent.CompareTag("Asteroid") && (hit.collider.transform.parent.GetComponent<FractureAsteroid>()))
                             {
                                 FracturedAsteroidControl = hit.collider.transform.parent.GetComponent<FractureAsteroid>();
 
@@ -374,7 +375,7 @@ public class DevonDeathRayController : MonoBehaviour {
                                 PlayerHealthControl.PlayerDeath();
                             }
 
-                            else if (hit.transform.parent.CompareTag("Asteroid") && (hit.collider.transform.parent.GetComponent<FractureAsteroid>()))
+                            else if (hit.transform.parent != null && hit.transform.parent.CompareTag("Asteroid") && (hit.collider.transform.parent.GetComponent<FractureAsteroid>()))
                             {
                                 FracturedAsteroidControl = hit.collider.transform.parent.GetComponent<FractureAsteroid>();
 

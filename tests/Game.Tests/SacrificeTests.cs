@@ -205,6 +205,11 @@ public class SacrificeTests : GameTest
         // The player is below Devon: the lower emitter fires.
         Assert.Equal(ray.DeathRayInitialBelow.position, ray.DeathRayBeam.GetPosition(0));
         Assert.Equal(p.Ship.transform.position.y, ray.DeathRayBeam.GetPosition(1).y, 0);
+
+        // A reset mid-fire, as the shields-down event makes, leaves the beam off.
+        ray.ResetDeathRay();
+        Frames(5);
+        Assert.False(ray.DeathRayOn || ray.DeathRayBeam.gameObject.activeSelf);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
