@@ -144,7 +144,7 @@ public class EnemyIndicator : MonoBehaviour {
                 // While hovered the colour pulses: PingPong over Time.time*5 swings between full
                 // colour and clear about 2.5 times a second.
                 var noAlpha = Color.Lerp (IndicatorColor, Color.clear, Mathf.PingPong (Time.time * 5f, 1f));
-                // The colour is computed and eased here, yet it is never written to the Image in
+                // The colour is computed and eased here and written to the Image later in
                 // this method.
                 initialIndicatorColor = Color.Lerp (initialIndicatorColor, noAlpha, 5f * Time.deltaTime);
 
@@ -186,7 +186,7 @@ public class EnemyIndicator : MonoBehaviour {
                     // When not hovered, the distance text stays visible only for the selected
                     // target.
                     if (PlayerCurrentTarget.CurrentSelectedTarget == ThisEnemy) {
-                        if (DistanceText.enabled == false) {
+                        if (DistanceText.enabled == false && ThisIndicatorImage.enabled) {
                             DistanceText.enabled = true;
                         }
 
@@ -197,6 +197,8 @@ public class EnemyIndicator : MonoBehaviour {
 
             }
 
+
+            ThisIndicatorImage.color = initialIndicatorColor;
 
             UpdateIndicatorLocation ();
         
