@@ -108,7 +108,10 @@ public class EnemyMissileController : MonoBehaviour
             }
         }
 
-        TurnSpeed += Time.deltaTime * TurnSpeedAcceleration;
+        if (Locked)
+        {
+            TurnSpeed += Time.deltaTime * TurnSpeedAcceleration;
+        }
 
         if (Target != null)
         {
