@@ -68,13 +68,20 @@ public class EscortMissionEvenTrigger : MonoBehaviour
         if (CheckForEnemies)
         {
 
-            // Fills one slot per frame using any object tagged Enemy; if none exists the slot
-            // holds null, so the entries need not be the spawned wave.
+            // Fills one slot per frame with an object tagged Enemy that is not listed yet; if none
+            // exists the slot holds null.
             if (Enemies.Count < NumEnemiesToSpawn)
             {
                 //Populate the list with the enemies to check for. At least 1. 
 
-                GameObject EnemyInterator = GameObject.FindGameObjectWithTag("Enemy");
+                GameObject EnemyInterator = null;
+                foreach (GameObject TaggedEnemy in GameObject.FindGameObjectsWithTag("Enemy"))
+                {
+                    if (EnemyInterator == null && !Enemies.Contains(TaggedEnemy))
+                    {
+                        EnemyInterator = TaggedEnemy;
+                    }
+                }
 
                 Enemies.Add(EnemyInterator);
 
