@@ -88,9 +88,8 @@ public class EscortTargetController : MonoBehaviour
             WayPointDistance = Vector3.Distance(transform.position, CurrentDestination.position);
         }
 
-        // This check runs even while paused, using the distance from the last frame that was not
-        // paused.
-        if (WayPointDistance < 30f && !ArrivedAtStation)
+        // This check is skipped while paused, since the distance is only updated while moving.
+        if (WayPointDistance < 30f && !ArrivedAtStation && !Paused)
         {
             if (CurrentDestination != WayPoints[WayPoints.Count - 1])
             {
@@ -126,6 +125,7 @@ public class EscortTargetController : MonoBehaviour
         Paused = !Paused;
         if (Paused)
         {
+            rb.velocity = Vector3.zero;
 
             for (int i = 0; i < Burners.Length; i++)
             {

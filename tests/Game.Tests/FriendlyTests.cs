@@ -159,7 +159,16 @@ public class FriendlyTests : GameTest
         for (int i = 0; i < 4000 && !transport.ArrivedAtStation; i++)
         {
             Frames(1);
-            if (reached < 3 && Vector3.Distance(transport.transform.position, points[reached]) < 30f) reached++;
+            if (reached < 3 && Vector3.Distance(transport.transform.position, points[reached]) < 30f && ++reached == 1)
+            {
+                // Paused right at a way point, it holds still and neither skips on nor arrives.
+                transport.TogglePauseShip();
+                var at = transport.transform.position;
+                Frames(50);
+                Assert.True(Vector3.Distance(at, transport.transform.position) < 0.01f);
+                Assert.False(transport.ArrivedAtStation);
+                transport.TogglePauseShip();
+            }
         }
         Assert.Equal(3, reached);
         Frames(20);
