@@ -242,6 +242,7 @@ public class FriendlyTurretWeaponController : MonoBehaviour {
             // Starting at the range limit means enemies in the trigger but beyond TurretShotRange
             // are never chosen; ties go to the later list entry.
             TargetDistance = TurretShotRange;
+            Enemies.RemoveAll(e => e == null || !e.activeInHierarchy);
             for (int i = 0; i < Enemies.Count; i++)
             {
                 Distance = Vector3.Distance(transform.position, Enemies[i].transform.position);
