@@ -80,11 +80,12 @@ public class FuriesWingsController : MonoBehaviour
         LeftSideLevelTitleText.text = LeftSideLevelTitleTextInfo;
         RightSideLevelTitleText.text = RightSideLevelTitleTextInfo;
 
-        // If no tagged AudioManager is found, FindGameObjectWithTag returns null and GetComponent
-        // throws before the prefab fallback can run.
+        // If no tagged AudioManager is found, FindGameObjectWithTag returns null and the prefab
+        // fallback creates one.
         if (AudioControl == null)
         {
-            AudioControl = GameObject.FindGameObjectWithTag("AudioManager").GetComponent<AudioManager>();
+            GameObject AudioManagerTagged = GameObject.FindGameObjectWithTag("AudioManager");
+            if (AudioManagerTagged != null) { AudioControl = AudioManagerTagged.GetComponent<AudioManager>(); }
             if (AudioControl == null)
             {
                 AudioManagerGO = Instantiate(AudioManagerGOPrefab); // creates Audio Manager for this level
