@@ -64,10 +64,9 @@ public class OpeningCutSceneController : MonoBehaviour {
 
         if (PlayerPrefs.HasKey("ResolutionNum"))
         {
-            NewResolutionIndex = PlayerPrefs.GetInt("ResolutionNum");
+            NewResolutionIndex = Mathf.Clamp(PlayerPrefs.GetInt("ResolutionNum"), 0, PossibleResolutions.Length - 1);
 
-            // The saved index is used unchecked, so it must be within the current
-            // Screen.resolutions list.
+            // The saved index is clamped to the current Screen.resolutions list.
             int ChosenResolutionWidth = PossibleResolutions[NewResolutionIndex].width;
             int ChosenResolutionHeight = PossibleResolutions[NewResolutionIndex].height;
 

@@ -127,8 +127,11 @@ public class MenuTests : GameTest
     public void J2_AStoredResolutionPastTheListIsReplacedByTheCurrentOne()
     {
         PlayerPrefs.SetInt("ResolutionNum", 9);
-        OpenMainMenu();
+        EngineLoop.Start();
+        EngineLoop.Run(12.5f);
+        Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1, PlayerPrefs.GetInt("ResolutionNum"));
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
