@@ -155,6 +155,7 @@ public class PlanetKillerPhaseOne : MonoBehaviour
             if(FightingPosDistance < 10)
             {
                 GoToFightPos = false;
+                this.rb.velocity = Vector3.zero;
                 // The collider is enabled only once the ship is in place, so it cannot be hit
                 // while moving in.
                 col.enabled = true;
