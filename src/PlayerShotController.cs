@@ -20,8 +20,8 @@ public class PlayerShotController : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Speed is scaled by the physics step, so ShotSpeed 30 at a 0.02 s step gives 0.6 units/s.
-        rb.velocity = transform.forward * ShotSpeed * Time.deltaTime;
+        // Speed is ShotSpeed units per second along the forward direction.
+        rb.velocity = transform.forward * ShotSpeed;
     }
 
     void Update()
