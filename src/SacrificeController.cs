@@ -440,6 +440,7 @@ public class SacrificeController : MonoBehaviour
                     }
                     else
                     {
+                        Enemy.GetComponent<EnemyShipWarpInFromDistance>().enabled = true;
                         Enemy.transform.position = EnemyShipsWarpInStartPoints[UnityEngine.Random.Range(0, EnemyShipsWarpInStartPoints.Count)].position;
                         EnemyMoveControl.InWarp = true;
                         Enemy.GetComponent<EnemyShipWarpInFromDistance>().WarpInSpeed = 4000f;
