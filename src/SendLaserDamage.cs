@@ -57,9 +57,8 @@ public class SendLaserDamage : MonoBehaviour {
 
     void OnTriggerExit(Collider other)
     {
-        // Any collider leaving clears the target, even if a different collider of the same or
-        // another enemy is still inside.
-        if (EnemyHealthControl != null)
+        // Only a collider that resolves to the tracked enemy clears the target.
+        if (EnemyHealthControl != null && other.gameObject.GetComponentInParent<EnemyHealthController>() == EnemyHealthControl)
         {
             EnemyHealthControl = null;
             SendLaserDamageCall = false;
