@@ -23,6 +23,8 @@ public class SepratistCommanderMissileController : MonoBehaviour {
 	
 	void OnDisable() {
 	CancelInvoke("FindSceneEnemies");
+	CancelInvoke("FireMultipleMissiles");
+	MissilesFired = 0;
 	}
 	
 	public void FindSceneEnemies() {
