@@ -581,7 +581,7 @@ public class SerpentDustController : MonoBehaviour {
 		if(LevelCounters.FlyingEnemyCounter <= 4)
 		{
 			//Below Max Num Of Enemies
-			int AmountToSpawn = 8-LevelCounters.EnemyStructureCounter;
+			int AmountToSpawn = 8-LevelCounters.FlyingEnemyCounter;
 			//Cycle Through
 			for(int i = 0; i < AmountToSpawn; i++)
 			{

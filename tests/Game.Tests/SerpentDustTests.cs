@@ -98,14 +98,14 @@ public class SerpentDustTests : GameTest
         level.StartConstantWaves();
         Frames(10);
         var wave = p.Pool.EnemyScouts.Where(s => s.activeSelf).ToList();
-        Assert.Equal(4, wave.Count);
+        Assert.Equal(8, wave.Count);
         Assert.All(wave, s => Assert.True(level.EnemySpawnLocations.Min(t => Vector3.Distance(t.position, s.transform.position)) < 20f));
         Assert.All(wave, s => Assert.Equal(1000f, s.GetComponent<OnScreenIndicator>().IndicatorHideDistance));
         Assert.All(wave, s => Assert.Equal("SpawnNewEnemy", s.GetComponent<EnemyHealthController>().BlockNameToCallOnDeath));
         Assert.All(wave, s => Assert.True(s.GetComponent<ActionController>().HuntPlayer));
         Assert.Empty(p.Flowchart.ExecutedBlocks);
         EngineLoop.Run(9.8f);
-        Assert.Equal(4, LevelCounters.FlyingEnemyCounter);
+        Assert.Equal(8, LevelCounters.FlyingEnemyCounter);
         Assert.Equal(new[] { "FrieghterEscaped" }, p.Flowchart.ExecutedBlocks);
         Frames(10);
         Assert.Equal(8, LevelCounters.FlyingEnemyCounter);
