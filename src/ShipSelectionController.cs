@@ -566,7 +566,7 @@ public class ShipSelectionController : MonoBehaviour
         float IncreaseValue = 0.10f; //10% Increase
         CurrentSelectedModDescription = WeaponROFModDescription;
         ModDescriptionTextBox.text = CurrentSelectedModDescription;
-        UpdateGameManagerWithNewMod(0f, 0f, 0f, IncreaseValue, IncreaseValue, 0f, 0, 0f, "WEAPON RELAY UPGRADE");
+        UpdateGameManagerWithNewMod(0f, 0f, 0f, 0f, IncreaseValue, 0f, 0, 0f, "WEAPON RELAY UPGRADE");
         UpdateModSelectedIcon(4);
     }
 
