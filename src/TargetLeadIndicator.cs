@@ -54,6 +54,8 @@ public class TargetLeadIndicator : MonoBehaviour {
 
             if (TargetLeadIndicatorIcon == null) {
                 Debug.Log("No Target Indicator to pull");
+                enabled = false;
+                return;
             }
 
             TargetLeadIndicatorIcon.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
