@@ -581,6 +581,16 @@ public class TreasonController : MonoBehaviour {
 						Friendly.GetComponent<ShipWarpInFromDistance>().WarpToPos = SmallEnemyShipSpawnPos[Random.Range(0,SmallEnemyShipSpawnPos.Length)];
 					}
 				}
+				else
+				{
+					// A recycled ship that warped in before loses its warp component, so it starts
+					// at the spawn position and is not left in warp.
+					if (Friendly.GetComponent<ShipWarpInFromDistance>())
+					{
+						Destroy(Friendly.GetComponent<ShipWarpInFromDistance>());
+						FriendlyMoveControl.InWarp = false;
+					}
+				}
 				#endregion
 
 				#region General Targeting Capital Ships
