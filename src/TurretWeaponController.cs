@@ -432,6 +432,8 @@ public class TurretWeaponController : MonoBehaviour
         {
             TargetDistance = EnemyShotRange;
 
+            Enemies.RemoveAll(e => e == null || !e.activeInHierarchy);
+
             for (int i = 0; i < Enemies.Count; i++)
             {
                 float newTargetDistance = Vector3.Distance(transform.position, Enemies[i].transform.position);
