@@ -185,9 +185,10 @@ public class FinalHorizonController : MonoBehaviour
         //Get Level Audio Controller
         if (AudioControl == null)
         {
-            // The lookup by tag throws if no object carries the AudioManager tag, so the fallback
-            // below runs only when that object exists but has no AudioManager component.
-            AudioControl = GameObject.FindGameObjectWithTag("AudioManager").GetComponent<AudioManager>();
+            // If no tagged AudioManager is found, FindGameObjectWithTag returns null and the prefab
+            // fallback creates one.
+            GameObject AudioManagerTagged = GameObject.FindGameObjectWithTag("AudioManager");
+            if (AudioManagerTagged != null) { AudioControl = AudioManagerTagged.GetComponent<AudioManager>(); }
 
             //Used same in LevelMissionBuilder but will correct AudioControl references of not found.
             if (AudioControl == null)
