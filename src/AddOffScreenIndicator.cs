@@ -143,6 +143,12 @@ public class AddOffScreenIndicator : MonoBehaviour
             ThisOffScreenIndicator = PooledObjectControl.GetPooledInstance(PooledObjectControl.OffScreenIndicators);
             PooledObjectControl.OffScreenIndicators.Remove(ThisOffScreenIndicator);
 
+            if (ThisOffScreenIndicator == null)
+            {
+                enabled = false;
+                return;
+            }
+
             ThisOffScreenIndicator.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
 
             ThisIndicatorImage = ThisOffScreenIndicator.GetComponent<Image>();
