@@ -58,7 +58,6 @@ public class AddOffScreenIndicator : MonoBehaviour
 
     //Stuff For Indicators
     private float realBorder;
-    private Vector2 referenceResolution; ///the scale of the canvas
     private float screenScaleX; 
     private float screenScaleY;
     public bool screenScaled;
@@ -328,12 +327,10 @@ public class AddOffScreenIndicator : MonoBehaviour
             OnScreenIndicatorCanvas = GameObject.FindGameObjectWithTag("OnScreenIndicatorCanvas");
         }
 
-        // Only ScaleWithScreenSize gives a reference resolution to convert between screen pixels
-        // and canvas units.
+        // Only ScaleWithScreenSize scales the canvas with the screen, so only then are screen pixels
+        // converted to canvas units.
         if (OnScreenIndicatorCanvas.GetComponent<CanvasScaler> ().uiScaleMode == CanvasScaler.ScaleMode.ScaleWithScreenSize)
         {
-            referenceResolution = OnScreenIndicatorCanvas.GetComponent<CanvasScaler>().referenceResolution; //get the reference resolution of this canvas
-
             // The canvas applies one uniform scale to both axes, so both use the canvas scale factor.
             screenScaleX = OnScreenIndicatorCanvas.GetComponent<Canvas>().scaleFactor;
             screenScaleY = screenScaleX;

@@ -85,8 +85,9 @@ public class CloakBombController : MonoBehaviour
             RaycastPosition5.y += 4f;
             RaycastPosition1.z += 4f;
 
-            // Target.transform is read here, so the check is skipped while Target is null. Hits on the target itself
-            // are ignored so the bomb does not steer away from what it is meant to hit.
+            // Target.transform is read here, so the check is skipped while Target is null. Hits on
+            // the target itself are ignored so the bomb does not steer away from what it is meant
+            // to hit.
             if (Physics.Raycast(RaycastPosition2, -transform.right, out hit, 5f) && hit.transform != transform && hit.transform != Target.transform)
             {
                 AvoidanceDirection += hit.normal;

@@ -45,8 +45,8 @@ public class EnemyMissileController : MonoBehaviour
 
         Locked = false;
         GetComponent<Collider>().enabled = true;
-        // Turn rate starts at zero and grows by TurnSpeedAcceleration per second, e.g. 500 gives
-        // about 10 degrees per step after 0.02 s.
+        // Turn rate starts at zero and, once the missile is locked, grows by TurnSpeedAcceleration
+        // per second, e.g. 500 gives about 10 degrees per step 0.02 s after the lock.
         TurnSpeed = 0;
 
        
