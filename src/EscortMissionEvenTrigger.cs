@@ -77,9 +77,10 @@ public class EscortMissionEvenTrigger : MonoBehaviour
                 GameObject EnemyInterator = null;
                 foreach (GameObject TaggedEnemy in GameObject.FindGameObjectsWithTag("Enemy"))
                 {
-                    if (EnemyInterator == null && !Enemies.Contains(TaggedEnemy))
+                    if (!Enemies.Contains(TaggedEnemy))
                     {
                         EnemyInterator = TaggedEnemy;
+                        break;
                     }
                 }
 
