@@ -185,10 +185,7 @@ public class FinalHorizonController : MonoBehaviour
         //Get Level Audio Controller
         if (AudioControl == null)
         {
-            // If no tagged AudioManager is found, FindGameObjectWithTag returns null and the prefab
-            // fallback creates one.
-            GameObject AudioManagerTagged = GameObject.FindGameObjectWithTag("AudioManager");
-            if (AudioManagerTagged != null) { AudioControl = AudioManagerTagged.GetComponent<AudioManager>(); }
+            AudioControl = FindObjectOfType<AudioManager>();
 
             //Used same in LevelMissionBuilder but will correct AudioControl references of not found.
             if (AudioControl == null)

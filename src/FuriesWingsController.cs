@@ -80,12 +80,10 @@ public class FuriesWingsController : MonoBehaviour
         LeftSideLevelTitleText.text = LeftSideLevelTitleTextInfo;
         RightSideLevelTitleText.text = RightSideLevelTitleTextInfo;
 
-        // If no tagged AudioManager is found, FindGameObjectWithTag returns null and the prefab
-        // fallback creates one.
+        // If no AudioManager is found, the prefab fallback creates one.
         if (AudioControl == null)
         {
-            GameObject AudioManagerTagged = GameObject.FindGameObjectWithTag("AudioManager");
-            if (AudioManagerTagged != null) { AudioControl = AudioManagerTagged.GetComponent<AudioManager>(); }
+            AudioControl = FindObjectOfType<AudioManager>();
             if (AudioControl == null)
             {
                 AudioManagerGO = Instantiate(AudioManagerGOPrefab); // creates Audio Manager for this level
