@@ -154,10 +154,11 @@ public class AudioManager : MonoBehaviour
                 }
             }
             //If the song is playing
-            BGMusicAudioSource.volume = Mathf.MoveTowards(BGMusicAudioSource.volume, 1f, Time.deltaTime); //Volume moves towards 1. Basically fading it in.
-            if (BGMusicAudioSource.volume >= 0.98f)
-            { //If its at 98% you might as well set it to 100 to save some lines when its at .99 say
-                BGMusicAudioSource.volume = 1f; //Volume is at 1
+            float MusicVolume = PlayerPrefs.GetFloat("MusicVolume", 1f); //The player's music volume, full when never set
+            BGMusicAudioSource.volume = Mathf.MoveTowards(BGMusicAudioSource.volume, MusicVolume, Time.deltaTime); //Volume moves towards it. Basically fading it in.
+            if (BGMusicAudioSource.volume >= MusicVolume - 0.02f)
+            { //If its within 2% you might as well set it to the full music volume
+                BGMusicAudioSource.volume = MusicVolume; //Volume is at the music volume
                 CancelInvoke("StartBGMusic"); //Ends the invoke repeating
             }
         }
@@ -208,11 +209,13 @@ public class AudioManager : MonoBehaviour
             }
             else
             {
-                BGMusicAudioSource.volume = Mathf.Lerp(BGMusicAudioSource.volume, 1f, Time.deltaTime / 2f); //Track volume raising
-                // Lerp by a fraction of the remaining gap only approaches 1, so 0.98 counts as full.
-                if (BGMusicAudioSource.volume >= 0.98f) //Track volume is at full, stop function
+                float MusicVolume = PlayerPrefs.GetFloat("MusicVolume", 1f); //The player's music volume, full when never set
+                BGMusicAudioSource.volume = Mathf.Lerp(BGMusicAudioSource.volume, MusicVolume, Time.deltaTime / 2f); //Track volume raising
+                // Lerp by a fraction of the remaining gap only approaches the music volume, so 2%
+                // short of it counts as full.
+                if (BGMusicAudioSource.volume >= MusicVolume - 0.02f) //Track volume is at full, stop function
                 {
-                    BGMusicAudioSource.volume = 1f; //Track volume set to 1;
+                    BGMusicAudioSource.volume = MusicVolume; //Track volume set to the music volume;
                     CancelInvoke("FadeInNewBGMusic");
                     BGMusicSwitched = false;
                 }

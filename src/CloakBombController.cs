@@ -110,10 +110,10 @@ public class CloakBombController : MonoBehaviour
 
             if (AvoidanceDirection != Vector3.zero)
             {
-                // The scaling has no effect because normalizing follows, so the offset added to
-                // Destination is at most 1 unit.
-                AvoidanceDirection *= 1000f;
+                // Normalized first, then scaled, so the offset added to Destination is 1000 units
+                // away from the walls hit and turns the bomb even when its target is far off.
                 AvoidanceDirection = AvoidanceDirection.normalized;
+                AvoidanceDirection *= 1000f;
             }
         }
     }

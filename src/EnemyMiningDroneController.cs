@@ -506,8 +506,8 @@ public class EnemyMiningDroneController : MonoBehaviour
                     if (hit.transform == Player.transform)
                     {
 
-                        // Damage is applied every frame the cast hits, so total damage scales with
-                        // frame rate: at 60 fps and LaserDamage 2 that is 120 per second.
+                        // Damage is applied every frame the cast hits; TakeLaserDamage scales it by
+                        // the frame time, so LaserDamage 2 takes 2 per second at any frame rate.
                         PlayerHealthControl.TakeLaserDamage(LaserDamage);
 
                     }

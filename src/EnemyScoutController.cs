@@ -87,6 +87,7 @@ public class EnemyScoutController : MonoBehaviour {
 			// off.
 			GetComponent<EnemyShipWarpInFromDistance>().MoveControl = GetComponent<EnemyScoutController>();
 			this.enabled = false;
+			return;
 		}
 		//OutOfBounds Check
 		isOutOfBounds = false;
@@ -208,13 +209,15 @@ public class EnemyScoutController : MonoBehaviour {
 		//Not when pushed out of hangar
 		if(OutOfHangar == false)
 		{
+			//Turns keep the player's up, or the ship's own when it has no weapon controller
+			Vector3 UpVector = WeaponControl ? WeaponControl.Player.transform.up : transform.up;
 			//Regular destination calculation			
 			if(ObstacleHit == false && isOutOfBounds == false)
 			{
 				//New Destination from ActionController	
 				Destination = ActionControl.Destination;
 				//AI is turning Towards the new player destination position  
-				RotTo = Quaternion.LookRotation(Destination - transform.position, WeaponControl.Player.transform.up);
+				RotTo = Quaternion.LookRotation(Destination - transform.position, UpVector);
 				// Turns by TurnTowardsSpeed degrees per physics step, not per second. For example,
 				// 5 at 50 steps a second is 250 degrees per second.
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, RotTo, TurnTowardsSpeed);
@@ -225,7 +228,7 @@ public class EnemyScoutController : MonoBehaviour {
 				//New Destination if terrain is hit 
 				Destination = AvoidanceDirection;
 				//AI is turning Towards the new destination position  
-				RotTo = Quaternion.LookRotation(Destination, WeaponControl.Player.transform.up);
+				RotTo = Quaternion.LookRotation(Destination, UpVector);
 				// Here Destination holds a direction, not a position, so it is not offset by
 				// transform.position.
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, RotTo, TurnTowardsSpeed);
@@ -235,7 +238,7 @@ public class EnemyScoutController : MonoBehaviour {
 				//New Destination if Out Of Bounds hit 
 				Destination = Vector3.zero;
 				//AI is turning Towards the new destination position  
-				RotTo = Quaternion.LookRotation(Destination - transform.position, WeaponControl.Player.transform.up);
+				RotTo = Quaternion.LookRotation(Destination - transform.position, UpVector);
 				// Flying back turns five times faster than normal steering.
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, RotTo, TurnTowardsSpeed*5f);
 			}
@@ -355,8 +358,10 @@ public class EnemyScoutController : MonoBehaviour {
 		//Stasis Timeout
 		StasisTimer = 0f;
 		StasisHit = false;
-		//Out Of Hanger Timeout
+		//Out Of Hanger Timeout, lifting the layer ignore that Update would have lifted
 		FlyStraightTimer = 0f;
+		if(OutOfHangar)
+		Physics.IgnoreLayerCollision(13, 10, false);
 		OutOfHangar = false;
 	}
 }

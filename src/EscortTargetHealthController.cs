@@ -141,9 +141,9 @@ public class EscortTargetHealthController : MonoBehaviour
         if (isDead && !DeathCalled)
         {
             TimeUntilExplosion += Time.deltaTime;
-            // OnScreenIndicatorControl is fetched only when the object has an OnScreenIndicator,
-            // so this throws if it is missing.
-            OnScreenIndicatorControl.TurnOffOnScreenIndicator();
+            // OnScreenIndicatorControl is fetched only when the object has an OnScreenIndicator.
+            if (OnScreenIndicatorControl != null)
+                OnScreenIndicatorControl.TurnOffOnScreenIndicator();
             if (TimeUntilExplosion > DeathTime)
             {
                 Death();

@@ -96,6 +96,8 @@ public class HammerShipMissileFireTrigger : MonoBehaviour
         controller.FiredByPlayer = false;
         controller.MissileSpeed = 45000f;
         controller.MissileRange = 10000f;
+        // A pooled torpedo may come back from a satellite shot, so the prefab's damage is restored.
+        controller.MissileDamage = PooledObjectControl.EnemyTorpedoPrefab.GetComponent<MissileController>().MissileDamage;
 
         //Set missile and rocket fire position
         controller.transform.position = MissileFirePos[0].position;
@@ -139,8 +141,7 @@ public class HammerShipMissileFireTrigger : MonoBehaviour
         controller.FiredByPlayer = false;
         controller.MissileSpeed = 90000f;
         controller.MissileRange = 20000f;
-        // Unlike FireVolley, damage is set here; pooled missiles reused by FireVolley keep
-        // whatever damage they last had.
+        // Satellite shots carry their own damage; FireVolley sets the prefab's damage back.
         controller.MissileDamage = 5000f;
 
         //Set missile and rocket fire position

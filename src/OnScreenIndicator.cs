@@ -580,7 +580,7 @@ public class OnScreenIndicator : MonoBehaviour
 			RangeIndicator.enabled = false;
 		}
 
-		if (TargetSelectedImage.gameObject.activeInHierarchy)
+		if (TargetSelectedImage != null && TargetSelectedImage.gameObject.activeInHierarchy)
 		{
 			TargetSelectedImage.gameObject.SetActive(false);
 			TargetSelectedImage.gameObject.GetComponent<Animator>().enabled = false;
@@ -672,7 +672,7 @@ public class OnScreenIndicator : MonoBehaviour
 		// every frame.
 		if (PlayerCurrentTarget.CurrentSelectedTarget != gameObject)
 		{
-			if (TargetSelectedImage.gameObject.activeInHierarchy)
+			if (TargetSelectedImage != null && TargetSelectedImage.gameObject.activeInHierarchy)
 			{
 				TargetSelectedImage.gameObject.SetActive(false);
 				TargetSelectedImage.gameObject.GetComponent<Animator>().enabled = false;
@@ -680,7 +680,7 @@ public class OnScreenIndicator : MonoBehaviour
 			}
 		}
 
-		else if (PlayerCurrentTarget.CurrentSelectedTarget == gameObject && !TargetSelectedImage.gameObject.activeInHierarchy)
+		else if (PlayerCurrentTarget.CurrentSelectedTarget == gameObject && TargetSelectedImage != null && !TargetSelectedImage.gameObject.activeInHierarchy)
 		{
 			ResetTargetSelectedIndicator();
 			TargetSelectedImage.gameObject.transform.localScale = Vector3.one;

@@ -50,8 +50,8 @@ public class PlayerMissileFiringController : MonoBehaviour
         MissileCountArea = GameObject.FindGameObjectWithTag("CurrentMissileCountText").GetComponent<TextMeshProUGUI>();
 
         // The saved count doubles as the reload cap: an empty store starts at 3, otherwise the cap
-        // modifier is added on top, e.g. 10 saved plus a modifier of 2 gives 12, and every reload
-        // refills to that.
+        // modifier raises the cap above it, e.g. 10 saved plus a modifier of 2 reloads to 12. The
+        // saved count itself is left as it is, so it does not grow with every level loaded.
         if(GameData.GameManager.Missiles == 0)
         {
             GameData.GameManager.Missiles += 3;
@@ -59,8 +59,7 @@ public class PlayerMissileFiringController : MonoBehaviour
         }
         else
         {
-            GameData.GameManager.Missiles += (int)GameData.GameManager.MissileCapModIncrease;
-            MaxMissilesAllowed = GameData.GameManager.Missiles;
+            MaxMissilesAllowed = GameData.GameManager.Missiles + (int)GameData.GameManager.MissileCapModIncrease;
         }
 
         StartReloadTimer = false;

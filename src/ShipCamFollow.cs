@@ -230,9 +230,9 @@ public class ShipCamFollow : MonoBehaviour {
 
                 PlayerMovementController.ChangeToShipView(); //Reset Trail & ect..
 
-                // Snaps back to the last chase target so the camera does not glide out from the
-                // cockpit position.
-                transform.position = WantedPosition;
+                // Snaps to the chase point behind the ship now, so the camera does not glide out
+                // from the cockpit position or from where the chase view was left.
+                transform.position = WantedPosition = Player.position + Player.rotation * new Vector3(0, SetFollowHeight, SetFollowDistance);
 
                 PlayerMovementController.CockPitView = false;
                 CockPitView = false;

@@ -95,6 +95,7 @@ public class TerranScoutMoveController : MonoBehaviour
         {
             GetComponent<ShipWarpInFromDistance>().MoveControl = GetComponent<TerranScoutMoveController>();
             enabled = false;
+            return;
         }
 
         if (rb == null)
@@ -249,9 +250,11 @@ public class TerranScoutMoveController : MonoBehaviour
 
     private void OnDisable()
     {
-        // Stops the repeating probe so a re-enable does not start a second copy next to the first.
+        // Stops the repeating probe so a re-enable does not start a second copy next to the first,
+        // and lifts the hangar's layer ignore that Update would have lifted after four seconds.
         CancelInvoke("ObstacleHitCheck");
         FlyStraightTimer = 0f;
+        if (OutOfHangar) Physics.IgnoreLayerCollision(17, 10, false);
         OutOfHangar = false;
     }
 

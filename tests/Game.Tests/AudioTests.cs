@@ -42,6 +42,22 @@ public class AudioTests : GameTest
     }
 
     [Fact]
+    public void J6_FadesEndAtTheSavedMusicVolume()
+    {
+        PlayerPrefs.SetFloat("MusicVolume", 0.3f);
+        audio.LoadedNewLevel(4);
+        EngineLoop.Run(3f);
+        Assert.Equal(0.3f, audio.BGMusicAudioSource.volume);
+        Assert.False(audio.IsInvoking("StartBGMusic"));
+
+        audio.FadeInNewMusic(5);
+        EngineLoop.Run(60f);
+        Assert.Same(audio.BGMusic[5], audio.BGMusicAudioSource.clip);
+        Assert.Equal(0.3f, audio.BGMusicAudioSource.volume);
+        Assert.False(audio.IsInvoking("FadeInNewBGMusic"));
+    }
+
+    [Fact]
     public void J6_PlayClipPlaysOnTheCamera_AndASecondManagerIsDestroyed()
     {
         audio.PlayClip(audio.UIClips[0]);

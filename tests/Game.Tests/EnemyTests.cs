@@ -172,6 +172,30 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void J21_CloakBombBesideAWall_TurnsAwayFromIt_OnItsWayToAFarTarget()
+    {
+        Level(playerAt: new Vector3(0, 0, 3000));
+        CloakBombController bomb = null;
+        EngineLoop.Build(() =>
+        {
+            // A wall 8 units to the bomb's left, inside its 5-unit side ray cast from 4 units out.
+            var wall = EnemyRig.Go("Wall");
+            wall.transform.position = new Vector3(-10, 0, 0);
+            wall.AddComponent<BoxCollider>().size = new Vector3(4, 200, 400);
+            bomb = Bomb(Vector3.zero, p.Ship);
+            // Placed where the level wants it: no move away from its own collider on enable.
+            bomb.OnEnableCheck = false;
+        });
+        Frames(3);
+        Vector3 toTarget = p.Ship.transform.position - bomb.transform.position;
+        Assert.True(bomb.transform.forward.x > 0f);
+        Assert.InRange(Vector3.Angle(bomb.transform.forward, toTarget), 15f, 25f);
+        Frames(10);
+        Assert.InRange(bomb.transform.position.x, 5f, 30f);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void J21_ScoutSentAtAFreighter_WearsItsShieldThenHull()
     {
         Random.InitState(2);
@@ -310,6 +334,74 @@ public class EnemyTests : GameTest
         Frames(10);
         Assert.Equal(2000f, scout.transform.position.x, 0);
         Assert.InRange(Vector3.Angle(scout.transform.forward, -scout.transform.position), 0f, 5f);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J21_ScoutShotDownJustOutOfTheHangar_LeavesTheHangarSolidForOtherEnemies()
+    {
+        Random.InitState(3);
+        Level(ScoutPrefab());
+        Frames(2);
+        // What a level controller does to launch a scout from a hangar.
+        GameObject scout = p.Pool.GetPooledInstance(p.Pool.EnemyScouts);
+        var move = scout.GetComponent<EnemyScoutController>();
+        move.OutOfHangar = true;
+        scout.transform.position = new Vector3(0, 0, 2000);
+        scout.transform.rotation = Quaternion.identity;
+        scout.SetActive(true);
+        Frames(25);
+        Assert.True(move.OutOfHangar);
+        PlayerShot(scout, 500f);
+        Frames(80);
+        Assert.False(scout.activeSelf);
+
+        // A cloak bomb (enemy layer 13) homing on the player through the hangar's wall (layer 10).
+        CloakBombController bomb = null;
+        EngineLoop.Build(() =>
+        {
+            var wall = EnemyRig.Go("HangarWall");
+            wall.layer = 10;
+            wall.transform.position = new Vector3(0, 0, 100);
+            wall.AddComponent<BoxCollider>().size = new Vector3(200, 200, 2);
+            bomb = Bomb(new Vector3(0, 0, 200), p.Ship);
+            bomb.gameObject.layer = 13;
+            bomb.OnEnableCheck = false;
+        });
+        float shield = p.Health.ShieldHealthValue;
+        Frames(200);
+        Assert.False(bomb.gameObject.activeSelf);
+        // It blew up at the wall (drifting on through its 0.1 s death delay), not at the player.
+        Assert.Contains(explosions.SmallShipExplosions, e => e.activeSelf && e.transform.position.z > 80f && e.transform.position.z < 105f);
+        Assert.Equal(shield, p.Health.ShieldHealthValue);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // A scout prefab without an EnemyWeaponController: hull, AI and movement with its six probes.
+    static GameObject UnarmedScoutPrefab()
+    {
+        var go = Body("UnarmedScout", Vector3.zero, 3f, "Enemy");
+        go.layer = 13;
+        go.SetActive(false);
+        go.AddComponent<AudioSource>();
+        foreach (string t in new[] { "FwdRCPos", "BwdRCPos", "LeftRCPos", "RightRCPos", "UpRCPos", "DownRCPos" }) EnemyRig.Go(t, t, go.transform);
+        Health(go, EnemyHealthController.EnemyClass.Scout);
+        go.AddComponent<ActionController>().NumWayPointsToCreate = 3;
+        go.AddComponent<EnemyScoutController>().EnemyFlyingSound = EnemyRig.Clip("Engine");
+        return EngineLoop.MarkAsPrefab(go);
+    }
+
+    [Fact]
+    public void J21_UnarmedScout_TurnsTowardItsDestination()
+    {
+        Level(UnarmedScoutPrefab());
+        Frames(2);
+        GameObject scout = Spawn(new Vector3(0, 0, 400), true);
+        scout.transform.rotation = Quaternion.LookRotation(Vector3.right);
+        Frames(30);
+        Vector3 destination = scout.GetComponent<ActionController>().Destination;
+        Assert.Equal(destination, scout.GetComponent<EnemyScoutController>().Destination);
+        Assert.InRange(Vector3.Angle(scout.transform.forward, destination - scout.transform.position), 0f, 5f);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -615,9 +707,15 @@ public class EnemyTests : GameTest
         Frames(20);
         Assert.False(move.enabled);
         Assert.Equal(5000f - 20 * 80f, scout.transform.position.z, 0);
+        // Switched off for the warp: no engine sound and no obstacle probing yet.
+        var engine = scout.GetComponent<AudioSource>();
+        Assert.False(engine.isPlaying);
+        Assert.False(move.IsInvoking("ObstacleHitCheck"));
         Frames(40);
         Assert.True(move.enabled);
         Assert.False(warp.InWarp);
+        Assert.True(engine.isPlaying);
+        Assert.True(move.IsInvoking("ObstacleHitCheck"));
         Assert.InRange(Vector3.Distance(scout.transform.position, mark.position), 0f, 30f);
         var waypoints = scout.GetComponent<ActionController>().WayPointVector3;
         Assert.Equal(3, waypoints.Count);

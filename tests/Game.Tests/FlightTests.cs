@@ -124,6 +124,25 @@ public class FlightTests : GameTest
     }
 
     [Fact]
+    public void J15_LeavingTheCockpitView_PutsTheCameraBehindTheShipWhereItIsNow()
+    {
+        Build();
+        p.Input.Hold("Forward", true);
+        Frames(50);
+        p.Input.Press("SwitchView");
+        Frames(2);
+        Assert.True(p.CamFollow.CockPitView);
+        Frames(150);
+        p.Input.Press("SwitchView");
+        Frames(2);
+
+        Assert.False(p.CamFollow.CockPitView);
+        Transform ship = p.Ship.transform;
+        Vector3 chase = ship.position + ship.rotation * new Vector3(0f, 5f, -20f);
+        Assert.InRange(Vector3.Distance(p.Camera.transform.position, chase), 0f, 5f);
+    }
+
+    [Fact]
     public void J15_AnObstacleBehindTheChaseCamera_PullsItInTowardTheShip()
     {
         Build();

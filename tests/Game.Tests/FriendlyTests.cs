@@ -105,9 +105,15 @@ public class FriendlyTests : GameTest
         var action = wing.GetComponent<FrendlyFighterActionController>();
         Assert.False(move.enabled);
         Assert.Equal(1, LevelCounters.FlyingFriendlyCounter);
+        // While warping it has handed itself over: no engine sound, no obstacle probe.
+        Frames(10);
+        Assert.False(wing.GetComponent<AudioSource>().isPlaying);
+        Assert.False(move.IsInvoking("ObstacleHitCheck"));
 
-        Frames(80);
+        Frames(70);
         Assert.True(move.enabled);
+        Assert.True(wing.GetComponent<AudioSource>().isPlaying);
+        Assert.True(move.IsInvoking("ObstacleHitCheck"));
         Assert.InRange(Vector3.Distance(wing.transform.position, new Vector3(0, 0, 200)), 0f, 200f);
         Assert.Same(near.gameObject, action.Target);
         for (int i = 0; i < 30 && near.ShieldHealth == near.MaxShieldHealth; i++) Frames(10);
@@ -295,6 +301,42 @@ public class FriendlyTests : GameTest
         Assert.True(move.transform.position.magnitude < 1000f);
     }
 
+    // Counts the contacts its object is told of.
+    class ContactLog : MonoBehaviour
+    {
+        public int Count;
+        void OnCollisionEnter(Collision c) { Count++; }
+        void OnTriggerEnter(Collider c) { Count++; }
+    }
+
+    [Fact]
+    public void J22_AWingmanPooledWithin4sOfLeavingTheHangar_CollidesWithTheHangarWhenItComesBack()
+    {
+        Random.InitState(6);
+        Level();
+        FriendlyFighterHealthController wing = null;
+        ContactLog hangar = null;
+        EngineLoop.Build(() =>
+        {
+            wing = Wingman(new Vector3(0, 0, 300), null, null);
+            wing.GetComponent<TerranScoutMoveController>().OutOfHangar = true;
+            var bay = new GameObject("HangarBay") { layer = 10 };
+            bay.transform.position = new Vector3(0, 0, -500);
+            bay.AddComponent<BoxCollider>().size = new Vector3(60, 60, 60);
+            hangar = bay.AddComponent<ContactLog>();
+        });
+        EngineLoop.Run(2f);
+        Assert.True(wing.GetComponent<TerranScoutMoveController>().OutOfHangar);
+        wing.gameObject.SetActive(false);
+
+        // Back from the pool later, launched in open space, with the hangar's hull around it.
+        wing.transform.position = hangar.transform.position;
+        wing.gameObject.SetActive(true);
+        Frames(2);
+        Assert.True(hangar.Count > 0);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     // The pooled on-screen marker: an image whose parts OnScreenIndicator finds by tag.
     static GameObject Marker()
     {
@@ -345,6 +387,34 @@ public class FriendlyTests : GameTest
         Assert.False(transport.gameObject.activeSelf);
         Assert.Equal(new[] { "TransportLost" }, p.Flowchart.ExecutedBlocks);
         Assert.Equal((1, 1), (say.ClearCount, say.StopCount));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J22_EscortTransportWithoutAMarker_ShotDown_DiesOnceAndRunsItsDeathBlock()
+    {
+        Level();
+        EscortTargetHealthController transport = null;
+        EngineLoop.Build(() =>
+        {
+            var go = new GameObject("Transport") { tag = "NonPlayerTarget" };
+            go.transform.position = new Vector3(0, 0, 300);
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<SphereCollider>().radius = 5f;
+            transport = go.AddComponent<EscortTargetHealthController>();
+            transport.TransportDeathBlock = "TransportLost";
+            transport.DamageParticleEffects = new ParticleSystem[0];
+            transport.AllCharacterSayDialogues = new Fungus.SayDialog[0];
+        });
+        Frames(2);
+        Vector3 at = transport.transform.position;
+        EnemyShot(at + new Vector3(0, 0, -20), at, 1000f);
+        Frames(6);
+        Assert.True(transport.isDead);
+        Frames(10);
+        Assert.False(transport.gameObject.activeSelf);
+        Assert.Single(p.Pool.GetComponent<PooledExplosionController>().LargeShipExplosions, e => e.activeSelf);
+        Assert.Equal(new[] { "TransportLost" }, p.Flowchart.ExecutedBlocks);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

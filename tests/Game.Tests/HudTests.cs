@@ -97,11 +97,11 @@ public class HudTests : GameTest
     }
 
     /// <summary>The pooled marker prefab: an image whose parts OnScreenIndicator finds by tag.</summary>
-    static GameObject MarkerPrefab()
+    static GameObject MarkerPrefab(bool highlight)
     {
         var m = new GameObject("OnScreenMarker", typeof(RectTransform));
         m.AddComponent<Image>();
-        Tagged<Image>(m, "TargetSelectedImage").gameObject.AddComponent<Animator>();
+        if (highlight) Tagged<Image>(m, "TargetSelectedImage").gameObject.AddComponent<Animator>();
         Tagged<Slider>(m, "OnScreenIndTargetHullSlider");
         Tagged<Slider>(m, "OnScreenIndTargetShieldSlider");
         Tagged<TMPro.TextMeshProUGUI>(m, "OnScreenIndDistance");
@@ -127,14 +127,16 @@ public class HudTests : GameTest
     }
 
     /// <summary>A scene with the marker and arrow pools and a marked object at each position.</summary>
-    OnScreenIndicator[] MarkedTargets(params Vector3[] positions)
+    OnScreenIndicator[] MarkedTargets(params Vector3[] positions) => MarkedTargets(true, positions);
+
+    OnScreenIndicator[] MarkedTargets(bool highlight, params Vector3[] positions)
     {
         var targets = new OnScreenIndicator[positions.Length];
         EngineLoop.Build(() =>
         {
             p = PlayerRig.Build();
             p.IndicatorCanvas.gameObject.AddComponent<CanvasScaler>();
-            p.Pool.OnScreenIndicatorPrefab = MarkerPrefab();
+            p.Pool.OnScreenIndicatorPrefab = MarkerPrefab(highlight);
             p.Pool.OffScreenIndicatorPrefab = ArrowPrefab();
             for (int i = 0; i < positions.Length; i++)
             {
@@ -175,6 +177,17 @@ public class HudTests : GameTest
         Assert.True(aside.FlashOffscreenIndicator);
         Assert.False(ahead.FlashOffscreenIndicator);
         Assert.Equal(aside.PlayerDistance.ToString("####m"), aside.ThisOffScreenIndicator.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J18_AMarkerWithoutTheSelectionHighlight_ShowsAheadHidesBehind_AndIsSelectable()
+    {
+        var t = MarkedTargets(false, new Vector3(0f, 0f, 400f), new Vector3(0f, 0f, -400f));
+        p.Targeting.CurrentSelectedTarget = t[0].gameObject;
+        Frames(2);
+        Assert.True(t[0].OnScreenIndicatorGameObject.GetComponent<Image>().enabled);
+        Assert.False(t[1].OnScreenIndicatorGameObject.GetComponent<Image>().enabled);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

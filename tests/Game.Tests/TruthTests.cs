@@ -112,7 +112,7 @@ public class TruthTests : GameTest
 
     // The hammer ship's torpedo bay: a launcher at its centre, target points 600 ahead and 3000
     // behind, four satellites above, its trigger body, and the pool's torpedoes.
-    void TorpedoLevel()
+    void TorpedoLevel(System.Action more = null)
     {
         Level(() =>
         {
@@ -130,6 +130,7 @@ public class TruthTests : GameTest
             for (int i = 0; i < 4; i++)
                 fire.SatallitePos.Add(new GameObject("Sat" + i) { transform = { position = new Vector3(500 * i, 3000, 0) } }.transform);
             hammer.EscapeVector = new GameObject("EscapeVector") { transform = { position = new Vector3(2000, 0, -20000) } }.transform;
+            more?.Invoke();
         });
     }
 
@@ -188,6 +189,26 @@ public class TruthTests : GameTest
         EngineLoop.Run(1f);
         Assert.False(fire.FireMissiles);
         Assert.Equal(fired, Torpedoes().Count);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J37_AVolleyAfterTheSatelliteShots_ReusesTheirTorpedoesWithThePrefabsDamage_Not5000()
+    {
+        // Room in the pool for the eight torpedoes' explosions on the satellites.
+        TorpedoLevel(() => p.Pool.NumMissileExplosionsToPool = 8);
+        foreach (var sat in fire.SatallitePos) sat.gameObject.AddComponent<SphereCollider>().radius = 60f;
+        fire.StartFireOnSatPos();
+        EngineLoop.Run(3f);
+        Assert.Equal(8, fire.SatMissilesFired);
+        for (int i = 0; i < 1000 && Torpedoes().Count > 0; i++) Frames(1);
+        Assert.Empty(Torpedoes());
+
+        FireZone(300f);
+        Frames(1);
+        var volley = Torpedoes().Single();
+        Assert.Same(p.Pool.EnemyTorpedos[0], volley.gameObject);
+        Assert.Equal(50f, volley.MissileDamage);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -69,7 +69,10 @@ public class WeaponTests : GameTest
     [Fact]
     public void J16_NoMissilesLeft_FlashesAndReloadsToTheCapAfterFiveSeconds()
     {
-        Build();
+        EngineLoop.Build(() => p = PlayerRig.Build());
+        p.Data.MissileCapModIncrease = 2f;
+        Frames(1);
+        Assert.Equal(10, p.Data.Missiles);
         p.Data.Missiles = 0;
         p.Input.Press("FireMissile");
         Frames(2);
@@ -79,7 +82,7 @@ public class WeaponTests : GameTest
 
         EngineLoop.Run(5.1f);
         Assert.False(p.Missiles.NoMissiles);
-        Assert.Equal(10, p.Data.Missiles);
+        Assert.Equal(12, p.Data.Missiles);
     }
 
     [Fact]
