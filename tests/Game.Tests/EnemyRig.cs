@@ -28,11 +28,11 @@ public static class EnemyRig
     }
 
     /// <summary>
-    /// An enemy ship prefab (kept inactive: the pool hands it out): health, AI, weapons (shots at 400)
+    /// An enemy ship prefab (kept inactive: the pool hands it out): health, AI, weapons unless unarmed (shots at 400)
     /// and movement, with its six obstacle probes. With markers, it carries both HUD markers switched
     /// off and its own health bars (health enables before a marker's Start would find pooled ones).
     /// </summary>
-    public static GameObject Ship(string name, EnemyHealthController.EnemyClass type, bool markers)
+    public static GameObject Ship(string name, EnemyHealthController.EnemyClass type, bool markers, bool armed = true)
     {
         var go = Go(name, "Enemy");
         go.layer = 13;
@@ -47,12 +47,15 @@ public static class EnemyRig
         var action = go.AddComponent<ActionController>();
         action.NumWayPointsToCreate = 3;
         action.PlayerOverShootTimerLimit = 2f;
-        var weapons = go.AddComponent<EnemyWeaponController>();
-        weapons.EnemyShotSpeed = 400f;
-        weapons.EnergyWeaponAudio = new[] { Clip("Plasma") };
-        weapons.CannonWeaponAudio = new[] { Clip("Gun") };
-        weapons.LeftEnergyWeaponPos.Add(Go("LeftGun", null, go.transform).transform);
-        weapons.RightEnergyWeaponPos.Add(Go("RightGun", null, go.transform).transform);
+        if (armed)
+        {
+            var weapons = go.AddComponent<EnemyWeaponController>();
+            weapons.EnemyShotSpeed = 400f;
+            weapons.EnergyWeaponAudio = new[] { Clip("Plasma") };
+            weapons.CannonWeaponAudio = new[] { Clip("Gun") };
+            weapons.LeftEnergyWeaponPos.Add(Go("LeftGun", null, go.transform).transform);
+            weapons.RightEnergyWeaponPos.Add(Go("RightGun", null, go.transform).transform);
+        }
         go.AddComponent<EnemyScoutController>().EnemyFlyingSound = Clip("Engine");
         if (markers)
         {

@@ -377,24 +377,10 @@ public class EnemyTests : GameTest
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // A scout prefab without an EnemyWeaponController: hull, AI and movement with its six probes.
-    static GameObject UnarmedScoutPrefab()
-    {
-        var go = Body("UnarmedScout", Vector3.zero, 3f, "Enemy");
-        go.layer = 13;
-        go.SetActive(false);
-        go.AddComponent<AudioSource>();
-        foreach (string t in new[] { "FwdRCPos", "BwdRCPos", "LeftRCPos", "RightRCPos", "UpRCPos", "DownRCPos" }) EnemyRig.Go(t, t, go.transform);
-        Health(go, EnemyHealthController.EnemyClass.Scout);
-        go.AddComponent<ActionController>().NumWayPointsToCreate = 3;
-        go.AddComponent<EnemyScoutController>().EnemyFlyingSound = EnemyRig.Clip("Engine");
-        return EngineLoop.MarkAsPrefab(go);
-    }
-
     [Fact]
     public void J21_UnarmedScout_TurnsTowardItsDestination()
     {
-        Level(UnarmedScoutPrefab());
+        Level(EnemyRig.Ship("UnarmedScout", EnemyHealthController.EnemyClass.Scout, false, armed: false));
         Frames(2);
         GameObject scout = Spawn(new Vector3(0, 0, 400), true);
         scout.transform.rotation = Quaternion.LookRotation(Vector3.right);
